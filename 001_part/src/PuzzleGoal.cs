@@ -1,0 +1,56 @@
+using System;
+using ProtoBuf;
+
+/// <summary>
+/// The base goal is always solved and shows full progress. Subclasses override these.
+/// </summary>
+[ProtoContract]
+public class PuzzleGoal : IEquatable<PuzzleGoal>
+{
+	public virtual string ProgressText { get { return string.Empty; } }
+
+	public virtual string IconText { get { return string.Empty; } }
+
+	public virtual float Progress { get { return 1; } }
+
+	public virtual bool IsSolved(FieldAnalyser analyser, float time, float timeLimit)
+	{
+		return true;
+	}
+
+	public virtual PuzzleGoal Clone()
+	{
+		return new PuzzleGoal();	
+	}
+
+	#region IEquatable<PuzzleGoal> Members
+
+	public override bool Equals(object obj)
+	{
+		if (obj is PuzzleGoal)
+		{
+			// This is reference comparison, not the typed Equals below.
+			return this == (PuzzleGoal)obj;
+		}
+
+		return false;
+	}
+
+	public virtual bool Equals(PuzzleGoal obj)
+	{
+		if (obj == null || this.GetType() != obj.GetType())
+		{
+			return false;
+		}
+		 
+		// Once types match, this is always true, so any two goals of the same runtime type compare
+		// equal here.
+		if (obj is PuzzleGoal)
+		{
+			return true;
+		}
+
+		return false;
+	}
+	#endregion
+}

@@ -1,0 +1,218 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UnitySoundChannel
+{
+    private bool m_mute; // mute sound
+
+    private UnitySoundEvent m_activeSingleEvent;
+
+    /// <summary>
+    /// When true, only one event plays on this channel at a time.
+    /// </summary>
+    private bool m_singleEvent = false; // true,event always play once
+
+    private string m_name;
+
+    private float m_baseVolume;
+
+    private float m_maxVolume;
+
+    private float m_volume;
+
+    private float m_internalVolume;
+
+    private List<AudioSource> m_sources;
+
+    private Stack<AudioSource> m_sourcesUnused;
+
+    private Dictionary<AudioSource, UnitySoundEvent> m_mappedEvents;
+
+    public UnitySoundChannel( string name )
+    {
+        m_name = name;
+
+        m_baseVolume = 1.0f;
+        m_maxVolume = 1.0f;
+        m_volume = 1.0f;
+        m_internalVolume = 1.0f;
+        m_sources = new List<AudioSource>();
+        m_sourcesUnused = new Stack<AudioSource>();
+        m_mappedEvents = new Dictionary<AudioSource, UnitySoundEvent>();
+    }
+
+    public float BaseVolume
+    {
+        get { return m_baseVolume; }
+        set
+        {
+            float vol = Mathf.Clamp( value, 0.0f, 1.0f );
+            if( m_baseVolume != vol ) {
+                m_baseVolume = vol;
+                UpdateVolume();
+            }
+        }
+    }
+
+    public float MaxVolume
+    {
+        get { return m_maxVolume; }
+        set
+        {
+            float vol = Mathf.Clamp( value, 0.0f, 1.0f );
+            if( m_maxVolume != vol ) {
+                m_maxVolume = vol;
+                UpdateVolume();
+            }
+        }
+    }
+
+    public float Volume
+    {
+        get { return m_volume; }
+        set
+        {
+            float vol = Mathf.Clamp( value, 0.0f, 1.0f );
+            if( m_volume != vol ) {
+                m_volume = vol;
+                UpdateVolume();
+            }
+        }
+    }
+
+    public bool Mute
+    {
+        get { return m_mute; }
+        set
+        {
+            if( m_mute != value ) {
+                m_mute = value;
+                UpdateVolume();
+            }
+        }
+    }
+
+    public bool SingleEvent
+    {
+        get { return m_singleEvent; }
+        set { m_singleEvent = value; }
+    }
+
+    internal float InternalVolume
+    {
+        // Volume scales between 0 and MaxVolume, then by BaseVolume; e.g. max 0.8, volume 0.5,
+        // base 0.5 gives 0.2.
+        get { return Mathf.Lerp( 0.0f, m_maxVolume, m_volume ) * m_baseVolume; }
+    }
+
+    public string Name
+    {
+        get { return m_name; }
+    }
+
+    internal AudioSource GetSource( UnitySoundEvent soundEvent )
+    {
+        // Popped sources that are still playing are dropped from the stack but stay in m_sources.
+        while( m_sourcesUnused.Count > 0 ) {
+            var source = m_sourcesUnused.Pop( );
+            if( !source.isPlaying ) {
+                MapEvent( source, soundEvent );
+                return source;
+            }
+        }
+
+        // New sources live on the shared sound implementation object and start with the channel's
+        // current volume and mute.
+        var aSource = UnitySoundImpl.s_instance
+                                    .gameObject.AddComponent<AudioSource>();
+        aSource.volume = m_internalVolume;
+        aSource.mute = m_mute;
+        m_sources.Add( aSource );
+        MapEvent( aSource, soundEvent );
+        return aSource;
+    }
+
+    /// <summary>
+    /// Maps the event with source, to allow for information of the currently
+    /// played sound event to be discovered ( future use? )
+    /// </summary>
+    private void MapEvent( AudioSource source, UnitySoundEvent soundEvent )
+    {
+        m_mappedEvents[ source ] = soundEvent;
+    }
+
+    /// <summary>
+    /// Update the volume based on base volume, clamped volume
+    /// </summary>
+    private void UpdateVolume()
+    {
+        // Cached so new sources get the same volume without recomputing.
+        m_internalVolume = InternalVolume;
+        for( int i = 0; i < m_sources.Count; i++ ) {
+            var source = m_sources[ i ];
+            if( source != null ) {
+                // Might as well update mute as well here if required
+                source.volume = m_internalVolume;
+                source.mute = m_mute;
+            }
+        }
+    }
+
+    public bool CheckSingleChannelPlay( UnitySoundEvent soundEvent )
+    {
+        if( m_singleEvent ) {
+            if( m_activeSingleEvent != null ) {
+                // Replaying the active event is refused; a different event fades the old one out
+                // and takes over.
+                if( soundEvent.Name == m_activeSingleEvent.Name ) {
+                    return false;
+                }
+                else {
+                    m_activeSingleEvent.Stop( true );
+                }
+            }
+
+            m_activeSingleEvent = soundEvent;
+        }
+
+        return true;
+    }
+
+    public void DebugChannel()
+    {
+        foreach( var kv in m_sources ) {
+            if( kv != null && kv.clip != null ) {
+                var evt = "no mapped event";
+                UnitySoundEvent of;
+                if( m_mappedEvents.TryGetValue( kv, out of )
+                    && of != null ) {
+                    evt = "Event :" + of.Name;
+                }
+
+                GUILayout.Label(
+                    kv.clip.name + ": playing:"
+                    + kv.isPlaying + ", time:" + kv.time
+                    + ", volume:" + kv.volume + ", "
+                    + evt );
+            }
+        }
+    }
+
+    /// <summary>
+    /// Cleans up unused sound engines
+    /// </summary>
+    public void RecalimSources()
+    {
+        // Destroyed sources stay in the list and read as null afterwards, which the other loops
+        // skip.
+        int recycled = 0;
+        foreach( var kv in m_sources ) {
+            if( kv != null ) {
+                if( !kv.isPlaying ) {
+                    recycled++;
+                    GameObject.Destroy( kv );
+                }
+            }
+        }
+    }
+}
