@@ -73,4 +73,15 @@ public enum AchievementType
     WinMultiplayerClassic50 = 59,
     WinMultiplayerClassic100 = 60,
     UnlockVersusMode = 65,
+    // The names AchievementManager uses, each the declared member it is paired with in the id tables.
+    UnlockPuzzle = Score_75, UnlockProgressive = Puzzles_25, UnlockVersus = UnlockVersusMode,
+    ReachScore100 = Score_100, ReachScore150 = Score_150, ReachScore175 = Score_175, ReachScore200 = Score_200, ReachScore225 = Score_225, ReachScore250 = Score_250, ReachScore275 = Score_275, ReachScore300 = Score_300,
+    Puzzles50 = Puzzles_50, Puzzles75 = Puzzles_75, Puzzles90 = Puzzles_90, Puzzles100 = Puzzles_100, Puzzles140 = Puzzles_140,
+    ProgressiveStage6 = ProgressiveStage_6, ProgressiveStage12 = ProgressiveStage_12, ProgressiveStage18 = ProgressiveStage_18, ProgressiveStage24 = ProgressiveStage_24, ProgressiveStage29 = ProgressiveStage_29, ProgressiveStage30 = ProgressiveStage_30, ProgressiveStage40 = ProgressiveStage_40, ProgressiveStage50 = ProgressiveStage_50,
+    PuzzleLevel2 = Puzzlelevel_2, PuzzleLevel3 = Puzzlelevel_3, PuzzleLevel4 = Puzzlelevel_4, PuzzleLevel5 = Puzzlelevel_5, PuzzleLevel6 = Puzzlelevel_6, PuzzleLevel7 = Puzzlelevel_7, PuzzleLevel8 = Puzzlelevel_8, PuzzleLevel9 = Puzzlelevel_9, PuzzleLevel10 = Puzzlelevel_10, PuzzleLevel11 = Puzzlelevel_11, PuzzleLevel12 = Puzzlelevel_12, PuzzleLevel13 = Puzzlelevel_13, PuzzleLevel14 = Puzzlelevel_14,
+    WinMClassic1 = WinMultiplayerClassic1, WinMClassic10 = WinMultiplayerClassic10, WinMClassic25 = WinMultiplayerClassic25, WinMClassic50 = WinMultiplayerClassic50, WinMClassic100 = WinMultiplayerClassic100,
+    WinMPuzzle1 = WinMultiplayerPuzzle1, WinMPuzzle10 = WinMultiplayerPuzzle10, WinMPuzzle25 = WinMultiplayerPuzzle25, WinMPuzzle50 = WinMultiplayerPuzzle50,
+    ComboVertical = Stripes_vertical, ComboTopLeft = Stripes_topleft, ComboTopRight = Stripes_topright,
+    LongHorizontalStrip3 = LongStripes_123, LongVericalStrip3 = LongStripes_456, LongDiagonalStrip3 = LongStripes_789,
+    Letters1Amount = Eight_1s, Letters2Amount = Eight_2s, Letters3Amount = Eight_3s, Letters4Amount = Eight_4s, Letters5Amount = Eight_5s, Letters6Amount = Eight_6s, Letters7Amount = Eight_7s, Letters8Amount = Eight_8s, Letters9Amount = Eight_9s,
 }

@@ -304,7 +304,7 @@ public class FieldAnalyser
 		if(!m_rewardAchievements) return;
 
 		var p1set = m_scoreSets[0];
-		if(Mode == TakeItEasyMode.Progress || (Mode == TakeItEasyMode.Solo && m_playersOnField == 1)){
+		if(Mode == TakeItEasyMode.Progress || (Mode == TakeItEasyMode.Normal && m_playersOnField == 1)){
 			
 			for(int i = 1; i <= 9; i++){
 				int count = p1set.scoredValues[i-1];

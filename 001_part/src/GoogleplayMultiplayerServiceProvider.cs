@@ -182,7 +182,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 	}
 
 	void GPGManager_authenticationSucceededEvent(string obj) {
-		KGFUtils.DebugUtil.Log ("GPGManager_authenticationSucceededEvent authRequestState:"+m_authRequestState.ToString()+", obj:"+obj);
+		DebugUtil.Log ("GPGManager_authenticationSucceededEvent authRequestState:"+m_authRequestState.ToString()+", obj:"+obj);
 		PlayGameServices.reloadAchievementAndLeaderboardData ();
 		m_authRequestState = AuthRequestState.None;
 		if (AuthenticationEnd != null)
@@ -191,7 +191,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 	}
 	
 	void GPGManager_authenticationFailedEvent(string obj) {
-		KGFUtils.DebugUtil.Log ("GPGManager_authenticationFailedEvent authRequestState:"+m_authRequestState.ToString()+", obj:"+obj);
+		DebugUtil.Log ("GPGManager_authenticationFailedEvent authRequestState:"+m_authRequestState.ToString()+", obj:"+obj);
 		// A failed silent attempt falls back to interactive sign-in once; only a failure of that
 		// one reports false.
 		if (m_authRequestState == AuthRequestState.SilentAuth)
@@ -277,7 +277,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 		}
 
 	public void CreateMatch(int minPlayer,int maxPlayer,int gameModeId){
-		KGFUtils.DebugUtil.Log("GPGPRovider:CreateMatch(minPlayer:"+minPlayer+", maxPlayer:"+maxPlayer+", gameModeId:"+gameModeId+")");
+		DebugUtil.Log("GPGPRovider:CreateMatch(minPlayer:"+minPlayer+", maxPlayer:"+maxPlayer+", gameModeId:"+gameModeId+")");
 		m_minPlayer = minPlayer;
 		m_sendMatchReady = false;
 		m_sendMatchDroped = false;
@@ -292,7 +292,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 
 	void GPGMultiplayerManager_onRoomCreatedEvent (GPGRoom room, GPGRoomUpdateStatus status)
 	{
-		KGFUtils.DebugUtil.Log("GPGMultiplayerManager_onRoomCreatedEvent: status:"+status); 
+		DebugUtil.Log("GPGMultiplayerManager_onRoomCreatedEvent: status:"+status); 
 		if (status == GPGRoomUpdateStatus.Ok){
 			// The waiting room opens only on Ok; other statuses change no state here.
 			GPGMultiplayer.showWaitingRoom (m_minPlayer);
@@ -301,7 +301,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 
 		void GPGMultiplayerManager_onWaitingRoomCompletedEvent (bool sucess)
 	{	
-		KGFUtils.DebugUtil.Log("GPGMultiplayerManager_onWaitingRoomCompletedEvent: sucess:"+sucess); 
+		DebugUtil.Log("GPGMultiplayerManager_onWaitingRoomCompletedEvent: sucess:"+sucess); 
 		if (sucess){
 			m_sendMatchReady = true;
 			m_matchActive = true;
@@ -329,13 +329,13 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 			m_matchActive = false;
 		}
 		m_matchCreated = false;
-		KGFUtils.DebugUtil.Log("GPGMultiplayerManager_LeaveMatch"); 
+		DebugUtil.Log("GPGMultiplayerManager_LeaveMatch"); 
 		GPGMultiplayer.leaveRoom();
 	}
 	void GPGMultiplayerManager_onLeftRoomEvent ()
 	{	
 
-		KGFUtils.DebugUtil.Log("GPGMultiplayerManager_onLeftRoomEvent");
+		DebugUtil.Log("GPGMultiplayerManager_onLeftRoomEvent");
 		// A left room that still reports a room counts as a drop; otherwise nothing is raised.
 		if (GPGMultiplayer.getRoom() != null)
 		{
@@ -345,7 +345,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 
 	void GPGMultiplayerManager_onDisconnectedFromRoomEvent ()
 	{
-		KGFUtils.DebugUtil.Log("GPGMultiplayerManager_onDisconnectedFromRoomEvent");
+		DebugUtil.Log("GPGMultiplayerManager_onDisconnectedFromRoomEvent");
 		// Losing the connection or any one peer drops the whole match and leaves the room.
 		if (GPGMultiplayer.getRoom()!= null){
 			m_sendMatchDroped = true;
@@ -356,7 +356,7 @@ public class GoogleplayMultiplayerServiceProvider : IGameRecords, IAuthProvider,
 
 	void GPGMultiplayerManager_onPeerLeftEvent (string obj)
 	{
-		KGFUtils.DebugUtil.Log ("GPGMultiplayerManager_onPeerLeftEvent");
+		DebugUtil.Log ("GPGMultiplayerManager_onPeerLeftEvent");
 		if (GPGMultiplayer.getRoom()!= null){
 			m_sendMatchDroped = true;
 			GPGMultiplayer.leaveRoom();

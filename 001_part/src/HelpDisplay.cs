@@ -149,7 +149,7 @@ public class HelpDisplay : MonoBehaviour
 		m_helpString = roundSet.HelpString;
 		
 		// Overwriting help for classic mode
-		if (FieldAnalyser.Mode == TakeItEasyMode.Classic) 
+		if (FieldAnalyser.Mode == TakeItEasyMode.Normal) 
 		{
 			m_helpString = "help_classic_base";
 		}

@@ -5,5 +5,6 @@ public enum HexAxial
 {
     I,
     J,
-    K
+    K,
+    Q = I, R = J, S = K // the compiled serializer's names
 }

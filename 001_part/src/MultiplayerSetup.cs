@@ -110,7 +110,7 @@ public class MultiplayerSetup : MonoBehaviour {
 		int numPlayers = PlayerCount;
 		int playerCount = numPlayers;
 		
-		if(Mode == TakeItEasyMode.Vertical || Mode == TakeItEasyMode.Progress)
+		if(Mode == TakeItEasyMode.Normal || Mode == TakeItEasyMode.Progress)
 		{
 			modifier = TurnTime;
 		}

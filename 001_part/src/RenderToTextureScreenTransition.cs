@@ -37,7 +37,7 @@ public class RenderToTextureScreenTransition : MonoBehaviour, IScreenTransition 
 				RenderTextureFormat.Default
 		);
 		
-		Services.SetService<IScreenTransition>(this);
+		Services.SetService(this);
 	}
 	
 	

@@ -149,7 +149,7 @@ public class ScoreDisplay : MonoBehaviour {
 			SetCaption(res);
 		}
 
-		if (FieldAnalyser.Mode == TakeItEasyMode.Classic) {
+		if (FieldAnalyser.Mode == TakeItEasyMode.Normal) {
 			PrepareClassicEnd (m_analyzer.Analyser.Score [0].score, res.PlayerMode == PlayerMode.Multiplayer, newClassicHighscore, doneText);
 		} else if (FieldAnalyser.Mode == TakeItEasyMode.Puzzle) {
 			PreparePuzzleEnd (m_analyzer.Analyser.IsSolved);
@@ -346,7 +346,7 @@ public class ScoreDisplay : MonoBehaviour {
 		// An empty next-round text blocks the single-player actions; the round is still marked as
 		// checked.
 		if (!m_multi && !(m_nextRoundText.text == string.Empty)) {
-			if (FieldAnalyser.Mode == TakeItEasyMode.Classic || FieldAnalyser.Mode == TakeItEasyMode.Versus) {
+			if (FieldAnalyser.Mode == TakeItEasyMode.Normal || FieldAnalyser.Mode == TakeItEasyMode.Versus) {
 				m_start.ReplayMatch ();
 			}
 			if (FieldAnalyser.Mode == TakeItEasyMode.Puzzle) {

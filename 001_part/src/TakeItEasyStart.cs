@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using KGFUtils;
 using UnityEngine;
 
 public class TakeItEasyStart : MonoBehaviour
@@ -845,7 +844,7 @@ public class TakeItEasyStart : MonoBehaviour
                 set = new TieRoundSet();
                 if (joker)
                 {
-                    set.Feed.Add(new TieTile(TieTileType.Joker, (TieClass)0, 0, (TieColor)0));
+                    set.Feed.Add(new TieTile(TieTileType.Joker, 0, 0, 0));
                 }
 
                 TieRoundSet.FillFeed(set, 19);
@@ -858,8 +857,8 @@ public class TakeItEasyStart : MonoBehaviour
                 set = new TieRoundSet();
                 TieRoundSet.FillFeed(set, 19);
 
-                TieTile pick = new TieTile(TieTileType.Joker, (TieClass)0, 0, (TieColor)0);
-                TieTile place = new TieTile(TieTileType.Joker, (TieClass)0, 0, (TieColor)0);
+                TieTile pick = new TieTile(TieTileType.Joker, 0, 0, 0);
+                TieTile place = new TieTile(TieTileType.Joker, 0, 0, 0);
 
                 int count = set.Feed.Count;
                 // Random.Range with ints excludes the upper bound, so pickIndex is an even index

@@ -153,7 +153,7 @@ public class TileFeed : MonoBehaviour
 		// Spawning happens only in these three modes. In other modes the feed is left untouched.
 		if (m_set.TilesLeft > 0)
 		{
-			if (FieldAnalyser.Mode == TakeItEasyMode.Easy
+			if (FieldAnalyser.Mode == TakeItEasyMode.Normal
 				|| FieldAnalyser.Mode == TakeItEasyMode.Versus
 				|| FieldAnalyser.Mode == TakeItEasyMode.Progress)
 			{			
