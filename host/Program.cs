@@ -137,3 +137,12 @@ public static class Program
 		return path.ToString();
 	}
 }
+
+/// <summary>What the scene's menu buttons do: switch to a menu by its path.</summary>
+public class MenuButton : MonoBehaviour
+{
+	void EnqueueMenu(string path)
+	{
+		NestedMenuManager.Root.EnqueueMenuSwitch(path, true);
+	}
+}

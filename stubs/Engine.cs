@@ -370,6 +370,10 @@ namespace UnityEngine
                 return;
             }
             object y = c.m_routine.Current;
+            if( y is Coroutine && ((Coroutine)y).m_done ) {
+                Step( c ); // a nested coroutine that already ended: go on at once
+                return;
+            }
             c.m_frame = Time.frameCount;
             c.m_until = 0f;
             c.m_wait = Coroutine.Wait.Frame;
@@ -379,7 +383,7 @@ namespace UnityEngine
             } else if( y is WaitForEndOfFrame ) {
                 c.m_wait = Coroutine.Wait.EndOfFrame;
                 if( s_endOfFrame ) c.m_frame++;
-            } else if( y is Coroutine && !((Coroutine)y).m_done ) {
+            } else if( y is Coroutine ) {
                 c.m_wait = Coroutine.Wait.Nested;
                 ((Coroutine)y).m_waiters.Add( c );
             }
