@@ -71,6 +71,10 @@ public static class Program
 			Engine.GuiPress = line.Trim().Substring(4);
 			Frames(1);
 			break;
+		case "add":
+			Scene.Add(words[1]);
+			Frames(1);
+			break;
 		case "screen":
 			Screen(output);
 			break;

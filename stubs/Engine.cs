@@ -669,7 +669,7 @@ namespace UnityEngine
             return (T)AddComponent( typeof( T ) );
         }
 
-        internal Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             foreach( RequireComponent require in type.GetCustomAttributes( typeof( RequireComponent ), true ) ) {
                 if( !m_components.Any( c => require.RequiredType.IsInstanceOfType( c ) ) ) AddComponent( require.RequiredType );

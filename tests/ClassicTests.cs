@@ -1,0 +1,42 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>The start and the classic solo game, through the host.</summary>
+public class ClassicTests
+{
+	[Fact]
+	public void HostStartShowsTheMainMenu()
+	{
+		using (var host = new HostRun().Run("screen"))
+		{
+			Assert.Equal("Classic", host.Screen("Menus/MainMenu/Classic/Label"));
+			Assert.DoesNotContain("Exception", host.Log);
+			Assert.Null(host.Screen(Script.Container + "/title"));
+		}
+	}
+
+	[Fact]
+	public void ClassicGameScoresTheFullFieldAsFieldAnalyserDoes()
+	{
+		using (var host = new HostRun())
+		{
+			host.Run(Script.StartClassic().Concat(Script.FillField()).Concat(new[] { "wait 5", "screen" }).ToArray());
+			var field = new VirtualHexField();
+			foreach (var qr in Script.Cells)
+			{
+				string tile = Script.Cell(qr) + "/Tile(Clone)/lab";
+				int[] value = "IJK".Select(axis => int.Parse(host.Screen(tile + axis) ?? "0")).ToArray();
+				int[] pos = qr.Trim('[', ']').Split(',').Select(int.Parse).ToArray();
+				field.SetCell(new TiePositiondTile(new TieTile(TieTileType.Tile, value[0], value[1], value[2]), pos[0], pos[1], false));
+			}
+			var analyser = new FieldAnalyser(field, 1, false);
+			analyser.Analyse();
+			Assert.Equal(analyser.Score[0].score.ToString(), host.Screen(Script.Container + "/scoreDisplay/scoreSingle"));
+			Assert.DoesNotContain("Exception", host.Log);
+
+			// The best score is kept and shown by a new start
+			host.Run(Script.StartClassic().Concat(new[] { "screen" }).ToArray());
+			Assert.Equal(analyser.Score[0].score.ToString(), host.Screen(Script.Container + "/titleValue"));
+		}
+	}
+}
