@@ -1042,7 +1042,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random s_random = new System.Random();
+        // Seeded from the clock, or from the setting TIE_SEED so that a run can be repeated
+        private static readonly System.Random s_random = Environment.GetEnvironmentVariable( "TIE_SEED" ) == null
+            ? new System.Random() : new System.Random( int.Parse( Environment.GetEnvironmentVariable( "TIE_SEED" ) ) );
 
         /// <summary>An int in [min, max); with max below min one in [max, min); min when equal.</summary>
         public static int Range(int min, int max)

@@ -9,6 +9,7 @@ public sealed class HostRun : IDisposable
 	public readonly string Folder = Path.Combine(Path.GetTempPath(), "tie-" + Guid.NewGuid().ToString("N"));
 	public string Relay = "127.0.0.1:1";
 	public string Player = "Player";
+	public string Seed = "1";
 	public string Out, Log;
 
 	public HostRun() { Directory.CreateDirectory(Folder); }
@@ -24,6 +25,7 @@ public sealed class HostRun : IDisposable
 		info.EnvironmentVariables["TIE_PREFS"] = Path.Combine(Folder, "PlayerPrefs.txt");
 		info.EnvironmentVariables["TIE_RELAY"] = Relay;
 		info.EnvironmentVariables["TIE_PLAYER"] = Player;
+		info.EnvironmentVariables["TIE_SEED"] = Seed;
 		using (var p = Process.Start(info))
 		{
 			var err = p.StandardError.ReadToEndAsync();
