@@ -36,7 +36,7 @@ public class ClassicTests
 
 			// The best score is kept and shown by a new start
 			host.Run(Script.StartClassic().Concat(new[] { "screen" }).ToArray());
-			Assert.Equal(analyser.Score[0].score.ToString(), host.Screen(Script.Container + "/titleValue"));
+			Assert.Equal(analyser.Score[0].score.ToString(), host.Screen(Script.Container + "/highScore"));
 		}
 	}
 }
