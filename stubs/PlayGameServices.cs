@@ -2,8 +2,8 @@
 // GPGMultiplayerManager, GPGMultiplayer and their types), as GoogleplayMultiplayerServiceProvider
 // calls it. Sign-in always succeeds for a local player named by TIE_PLAYER (default "Player");
 // achievements and scores are kept and printed. Real-time rooms go through the loopback relay in
-// Relay.cs at TIE_RELAY (default "127.0.0.1:47800"). Every callback is raised on the main thread
-// through Engine.Post.
+// Relay.cs at TIE_RELAY (default "127.0.0.1:47800"); while a room is open the frames keep pace
+// with real time. Every callback is raised on the main thread through Engine.Post.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -229,6 +229,23 @@ public static class GPGMultiplayer
 	private static string s_myId;
 	private static List<GPGMultiplayerParticipant> s_others = new List<GPGMultiplayerParticipant>();
 	private static bool s_waitingRoomShown;
+	private static readonly System.Diagnostics.Stopwatch s_clock = System.Diagnostics.Stopwatch.StartNew();
+	private static double s_frameDue;
+
+	static GPGMultiplayer()
+	{
+		// From startQuickMatch to leaveRoom a frame takes at least its game time in real time, as
+		// on a device, so that the game time between two messages is what the peers really took.
+		Engine.OnFrame += () =>
+		{
+			if (s_link == null)
+				return;
+			double wait = s_frameDue - s_clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+				Thread.Sleep((int)(wait * 1000));
+			s_frameDue = s_clock.Elapsed.TotalSeconds + Engine.FrameStep;
+		};
+	}
 
 	public static void startQuickMatch(int minAutoMatchPlayers, int maxAutoMatchPlayers, long exclusiveBitMask, int variant)
 	{
