@@ -245,7 +245,7 @@ public class TileFeed : MonoBehaviour
 		
 		if (m_lastTile != null)
 		{
-			GameObject.Destroy(m_lastTile);
+			GameObject.Destroy(m_lastTile.gameObject);
 			m_lastTile = null;
 		}
 	}
