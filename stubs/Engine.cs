@@ -1618,7 +1618,8 @@ namespace UnityEngine
     }
 
     /// <summary>Plays silently: playing from Play until the clip's length has passed in game
-    /// time (for ever when looping), as a device would report it.</summary>
+    /// time (for ever when looping), as a device would report it. Play and a Stop of a playing
+    /// source are logged.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -1647,6 +1648,7 @@ namespace UnityEngine
 
         public void Play()
         {
+            Debug.Log( "AudioSource: play " + (clip != null ? clip.name : "no clip") + (loop ? " (loop)" : "") + (mute ? " (muted)" : "") );
             m_playing = true;
             m_paused = false;
             m_start = Time.time;
@@ -1654,6 +1656,7 @@ namespace UnityEngine
 
         public void Stop()
         {
+            if( isPlaying ) Debug.Log( "AudioSource: stop " + clip.name );
             m_playing = false;
             m_paused = false;
         }
