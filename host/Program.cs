@@ -84,6 +84,7 @@ public static class Program
 			break;
 		case "quit":
 			Engine.Broadcast("OnApplicationQuit", null);
+			PlayerPrefs.Save(); // as Unity does on quit
 			return false;
 		default:
 			Debug.LogWarning("Unknown command: " + line);
@@ -116,7 +117,7 @@ public static class Program
 		Frames(2);
 	}
 
-	/// <summary>Prints every active label, sprite and toggle by its path, then the OnGUI texts.</summary>
+	/// <summary>Prints every active label, sprite, toggle and tinted plain widget's colour by its path, then the OnGUI texts.</summary>
 	static void Screen(TextWriter output)
 	{
 		foreach (GameObject root in Engine.Roots)
@@ -127,6 +128,7 @@ public static class Program
 				if (c is UILabel) value = ((UILabel)c).text;
 				else if (c is UISprite) value = "[" + ((UISprite)c).spriteName + "]";
 				else if (c is UIToggle) value = ((UIToggle)c).value ? "[x]" : "[ ]";
+				else if (c.GetType() == typeof(UIWidget) && !((UIWidget)c).color.Equals(Color.white)) value = ((UIWidget)c).color.ToString();
 				if (!string.IsNullOrEmpty(value) && value != "[]") output.WriteLine(Path(c.transform) + ": " + value);
 			}
 		}
