@@ -39,4 +39,16 @@ public class ClassicTests
 			Assert.Equal(analyser.Score[0].score.ToString(), host.Screen(Script.Container + "/highScore"));
 		}
 	}
+
+	[Fact]
+	public void TileDroppedOnAnOccupiedCellStaysInTheFeed()
+	{
+		string drag = "drag " + Script.Feed + " " + Script.Cell("[2,2]");
+		using (var host = new HostRun().Run(Script.StartClassic().Concat(new[] { drag, "wait 1", drag, "wait 1", "screen" }).ToArray()))
+		{
+			Assert.NotNull(host.Screen(Script.Cell("[2,2]") + "/Tile(Clone)/labI"));
+			Assert.NotNull(host.Screen(Script.Feed + "/cell/Tile(Clone)/labI"));
+			Assert.Equal(2, host.Out.Split('\n').Count(l => l.Contains("Tile(Clone)/labI")));
+		}
+	}
 }
