@@ -29,25 +29,15 @@ public class WidgetStack : MonoBehaviour {
 
 	public void StackVertical()
 	{
-		float offset = 0f;
-		Transform root = transform;
-		for (int i = 0; i < root.childCount; i++)
-		{
-			Transform child = root.GetChild(i);
-			UIWidget widget = child.GetComponent<UIWidget>();
-			if (widget == null || !child.gameObject.activeSelf)
-			{
-				continue;
-			}
-			Vector3 pos = child.localPosition;
-			pos.y = -offset;
-			child.localPosition = pos;
-			offset += widget.height;
-		}
-		m_contentHeight = offset;
+		m_contentHeight = Stack(true);
 	}
 
 	public void StackHorizontal()
+	{
+		Stack(false);
+	}
+
+	private float Stack(bool vertical)
 	{
 		float offset = 0f;
 		Transform root = transform;
@@ -60,9 +50,18 @@ public class WidgetStack : MonoBehaviour {
 				continue;
 			}
 			Vector3 pos = child.localPosition;
-			pos.x = offset;
+			if (vertical)
+			{
+				pos.y = -offset;
+				offset += widget.height;
+			}
+			else
+			{
+				pos.x = offset;
+				offset += widget.width;
+			}
 			child.localPosition = pos;
-			offset += widget.width;
 		}
+		return offset;
 	}
 }
