@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,8 +23,8 @@ public class OnlineTests
 		using (var relay = Relay.Start(0))
 		using (HostRun ann = Online(relay, "Ann"), bob = Online(relay, "Bob"))
 		{
-			var annRun = Task.Run(() => ann.Run(PlayOnline.Concat(new[] { "wait 6", "screen", "wait 6", "screen" }).ToArray()));
-			bob.Run(PlayOnline.Concat(new[] { "wait 6", "screen", "wait 3" }).ToArray());
+			var annRun = Task.Run(() => ann.Run(PlayOnline.Concat(new[] { "wait 6", "screen", "wait 10", "screen" }).ToArray()));
+			bob.Run(PlayOnline.Concat(new[] { "wait 6", "screen", "wait 6" }).ToArray());
 			annRun.Wait();
 
 			// One peer is the session host and sends MatchStart, the other builds its fields from it
@@ -44,11 +46,17 @@ public class OnlineTests
 	[Fact]
 	public void LobbyGoesBackWhenTheRelayIsGone()
 	{
+		var relayLog = new StringWriter();
+		var error = Console.Error;
+		var relayErr = TextWriter.Synchronized(relayLog);
+		Console.SetError(relayErr);
 		using (var relay = Relay.Start(0))
 		using (var host = Online(relay, "Ann"))
 		{
+			// The relay goes once the player waits in a room
 			var run = Task.Run(() => host.Run(PlayOnline.Concat(new[] { "wait 10", "screen" }).ToArray()));
-			Thread.Sleep(4000);
+			SpinWait.SpinUntil(() => { lock (relayErr) return relayLog.ToString().Contains("(Ann) waits"); }, 60000);
+			Console.SetError(error);
 			relay.Stop();
 			run.Wait();
 			Assert.Contains("startQuickMatch", host.Log);
