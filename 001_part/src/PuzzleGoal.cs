@@ -43,11 +43,11 @@ public class PuzzleGoal : IEquatable<PuzzleGoal>
 			return false;
 		}
 		 
-		// Once types match, this is always true, so any two goals of the same runtime type compare
-		// equal here.
+		// Once types match, a subclass compares its values in its Equals(object); the plain goal
+		// has none.
 		if (obj is PuzzleGoal)
 		{
-			return true;
+			return this.GetType() == typeof(PuzzleGoal) || Equals((object)obj);
 		}
 
 		return false;

@@ -63,11 +63,10 @@ public class TestProtocoll : MonoBehaviour
 
 		data = protocoll.CreateMsgMatchStart (config);
 		protocoll.Decode (data, out type, out outSender, out payload);
-		// This block sends MatchStart, though its messages name MatchEnd.
 		if (type != TieMessageType.MatchStart || outSender != sender || config.Equals((TieMatchConfig)payload) == false){
-			Debug.LogError ("Failed to pass CreateMsgMatchEnd");
+			Debug.LogError ("Failed to pass CreateMsgMatchStart");
 		}else{
-			Debug.Log("Passed CreateMsgMatchEnd");
+			Debug.Log("Passed CreateMsgMatchStart");
 		}
 
 		TieMatchResult result = new TieMatchResult (2, 1, new int[]{0,1,2,3}, string.Empty, PlayerMode.Multiplayer);
