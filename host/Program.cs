@@ -134,10 +134,16 @@ public static class Program
 		output.Flush();
 	}
 
+	/// <summary>The path Engine.Find takes: a sibling after the first of the same name gets "#N".</summary>
 	static string Path(Transform t)
 	{
-		var path = new StringBuilder(t.name);
-		for (t = t.parent; t != null; t = t.parent) path.Insert(0, t.name + "/");
+		var path = new StringBuilder();
+		for (; t != null; t = t.parent)
+		{
+			int index = 0;
+			for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++) if (t.parent.GetChild(i).name == t.name) index++;
+			path.Insert(0, t.name + (index > 0 ? "#" + index : "") + (path.Length > 0 ? "/" : ""));
+		}
 		return path.ToString();
 	}
 }

@@ -110,7 +110,7 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Roots => s_roots.Where( g => g != null ).ToArray();
 
         /// <summary>The scene object at a path of names such as "Menus/MainMenu/Classic"
-        /// (inactive objects too), or null.</summary>
+        /// (inactive objects too), or null. "Name#N" is the N-th (from 0) sibling of that name.</summary>
         public static GameObject Find(string path)
         {
             var names = path.Trim( '/' ).Split( '/' );
@@ -119,7 +119,8 @@ namespace UnityEngine
                 var candidates = found == null
                     ? Roots
                     : found.transform.m_children.Select( t => t.gameObject );
-                found = candidates.FirstOrDefault( g => g.name == name );
+                var part = name.Split( '#' );
+                found = candidates.Where( g => g.name == part[0] ).ElementAtOrDefault( part.Length > 1 ? int.Parse( part[1] ) : 0 );
                 if( found == null ) return null;
             }
             return found;
