@@ -330,7 +330,7 @@ public class TieContainerLocal : TieContainerBase
 
             if (autoPlaceTime > 0)
             {
-                StartCoroutine(AutoPlace(autoPlaceTime));
+                StartCoroutine("AutoPlace", autoPlaceTime);
             }
             m_autoPlaceTime = autoPlaceTime;
         }
@@ -390,8 +390,7 @@ public class TieContainerLocal : TieContainerBase
     /// </summary>
     public override void Reset()
     {
-        // Stops only the name-started loop; the AutoPlace(time) loop started from an IEnumerator
-        // in SetupRound is not stopped by this call.
+        // Stops the AutoPlace(time) loop SetupRound started by name.
         StopCoroutine("AutoPlace");
         StartCoroutine(ResetWorker());
 
