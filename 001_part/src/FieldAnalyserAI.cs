@@ -153,9 +153,8 @@ public class FieldAnalyserAI
 		m_lastCheck = Time.frameCount;
 
 		var bestCells = new List<IHexCell>();
-		// Cells rated at or below -100 are never picked; with no candidates the Range call below
-		// gets an empty list.
-		float bestMark = -100;
+		// The best rated free cells, however low their rating.
+		float bestMark = float.MinValue;
 		foreach(var mark in posDict){
 			if(mark.Value > bestMark){
 				bestCells.Clear();
