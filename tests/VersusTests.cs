@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,10 +7,9 @@ using Xunit;
 /// <summary>Versus against the AI: the AI's choice of cell, on the scene's field and tiles in this process.</summary>
 public class VersusTests
 {
-	static readonly Lazy<HexFieldComponent> Scene = new Lazy<HexFieldComponent>(() =>
+	static readonly Lazy<HexFieldComponent> Built = new Lazy<HexFieldComponent>(() =>
 	{
-		Environment.SetEnvironmentVariable("TIE_PREFS", Path.Combine(Path.GetTempPath(), "tie-" + Guid.NewGuid().ToString("N") + ".txt"));
-		Program.Start();
+		Scene.Build();
 		return Engine.Find(Script.Field + "/Field").GetComponent<HexFieldComponent>();
 	});
 
@@ -24,10 +22,10 @@ public class VersusTests
 			foreach (HexCell cell in cells.ToArray()) cell.TryBind(feed.CreateTile(others));
 			return new FieldAnalyserAI(Field, 1, new FieldAnalyser(Field, 2, false)).AnalysePositions(feed.CreateTile(aiTile));
 		}
-		finally { Scene.Value.ClearTiles(); }
+		finally { Built.Value.ClearTiles(); }
 	}
 
-	static HexField Field { get { return Scene.Value.Field; } }
+	static HexField Field { get { return Built.Value.Field; } }
 
 	[Fact]
 	public void FieldAnalyserAIPicksACellThatCompletesALineWhenOneExists()
