@@ -286,7 +286,8 @@ public class ScoreDisplay : MonoBehaviour {
 			m_nextRoundText.text = Services.Localization.Translate(done ? "TEXT_NextRound" : "COMMON_Retry");
 		}
 
-		int highscore = Services.Savegame.ProgressiveScoreCurrentStageMaximum;
+		// RewardAchievements has already moved a cleared stage on, so its best is one stage back.
+		int highscore = Services.Savegame.m_progressiveScoresMaximum[Services.Savegame.ProgressiveStage - (done ? 1 : 0)];
 		// Zero never highlights, so an empty stage with a zero best does not count as a record.
 		bool fireHighlight = (total >= highscore) && (total != 0);
 		m_scoreSingleHighlightProgressive.SetActive(fireHighlight);

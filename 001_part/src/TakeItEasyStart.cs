@@ -1024,6 +1024,7 @@ public class TakeItEasyStart : MonoBehaviour
             }
             else
             {
+                m_progressTime = 0;
                 m_timeScore = 0;
             }
         }
@@ -1130,7 +1131,7 @@ public class TakeItEasyStart : MonoBehaviour
             TieContainerBase cont = m_activeContainer[0];
             if (cont.Solved)
             {
-                Services.Savegame.SetProgressiveScore(m_currentResult.GetRoundScore(0, 0));
+                Services.Savegame.SetProgressiveScore(m_currentResult.GetRoundScore(0, round));
             }
             else
             {
