@@ -86,7 +86,7 @@ public class SavegameTests
 		}
 	}
 
-	static string Savegame(string prefs)
+	internal static string Savegame(string prefs)
 	{
 		return File.ReadAllLines(prefs).Single(l => l.StartsWith("Savegame\t")).Split('\t')[2];
 	}
