@@ -74,6 +74,7 @@ public class PuzzleTests
 			// Restarted: the savegame counts eight and page 2 opens
 			host.Run("menu Menus/PuzzleSelect", "wait 2", "screen", "send Menus/PuzzleSelect NextPage", "wait 2", "screen");
 			Assert.Contains("Menus/PuzzleSelect/puzzlesSolvedLabel: Puzzles solved: 8", host.Out);
+			Assert.Equal(8, host.Out.Split('\n').Count(l => l.EndsWith("/done: [done]")));
 			Assert.Equal(new[] { "Level 2", "11", "20" }, new[] { "name", "Button1/lab", "Button10/lab" }.Select(p => host.Screen("Menus/PuzzleSelect/" + p)));
 		}
 	}
