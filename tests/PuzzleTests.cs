@@ -67,7 +67,7 @@ public class PuzzleTests
 			}
 			File.Delete(prefs);
 			host.Run(script.ToArray());
-			Assert.Equal("Level 1", host.Screen("Menus/PuzzleSelect/name"));
+			Assert.Equal(new[] { "Level 1", "1", "10" }, new[] { "name", "Button1/lab", "Button10/lab" }.Select(p => host.Screen("Menus/PuzzleSelect/" + p)));
 			Assert.Equal("Puzzle completed!", host.Screen(Score + "/scoreTopic"));
 			Assert.DoesNotContain("Exception", host.Log);
 
