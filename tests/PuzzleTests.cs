@@ -110,10 +110,11 @@ public class PuzzleTests
 			// Restarted at stage 3 with both scores kept; out of time, a timed stage fails and is played again
 			var save = SerializerTests.Compiled().DeSerializeString<Savegame>(SavegameTests.Savegame(prefs));
 			Assert.Equal(new[] { 3, scores[0], scores[1] }, new[] { save.ProgressiveStage, save.m_progressiveScores[1], save.m_progressiveScores[2] });
-			int timed = Enumerable.Range(3, 47).First(i => new PuzzleLoader().LoadPuzzle("stage_" + i).TimeLimit > 0 && !new PuzzleLoader().LoadPuzzle("stage_" + i).HasBonusGoal());
+			var sets = Enumerable.Range(3, 47).ToDictionary(i => i, i => new PuzzleLoader().LoadPuzzle("stage_" + i));
+			int timed = sets.Keys.First(i => sets[i].TimeLimit > 0 && !sets[i].HasBonusGoal());
 			save.ProgressiveStage = timed;
 			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace(SavegameTests.Savegame(prefs), SerializerTests.Compiled().SerializeString(save)));
-			host.Run(new[] { "send Start StartProgressive" }.Concat(Start).Concat(new[] { "screen", "wait 200", "screen" }).Concat(Next).Concat(new[] { "screen" }).ToArray());
+			host.Run(new[] { "send Start StartProgressive" }.Concat(Start).Concat(new[] { "screen", "wait " + (sets[timed].TimeLimit + 5), "screen" }).Concat(Next).Concat(new[] { "screen" }).ToArray());
 			Assert.Contains(Score + "/scoreTopic: Stage failed", host.Out);
 			Assert.Equal(2, host.Log.Split('\n').Count(l => l.EndsWith("Load Puzzle:stage_" + timed)));
 
