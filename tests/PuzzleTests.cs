@@ -118,13 +118,17 @@ public class PuzzleTests
 			Assert.Contains(Score + "/scoreTopic: Stage failed", host.Out);
 			Assert.Equal(2, host.Log.Split('\n').Count(l => l.EndsWith("Load Puzzle:stage_" + timed)));
 
-			// At stage 50 the start offers the reset; its positive answer starts stage 1
+			// At stage 50, every stage cleared, the start offers the reset; its positive answer starts stage 1, and Versus stays open
 			save.ProgressiveStage = 50;
+			for (int i = 3; i < 50; i++) save.m_progressiveScoresMaximum[i] = 1;
 			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace(SavegameTests.Savegame(prefs), SerializerTests.Compiled().SerializeString(save)));
-			host.Run(new[] { "send Start StartProgressive", "wait 1", "screen", "send PopUp/Positive OnClick" }.Concat(Start).Concat(new[] { "screen" }).ToArray());
+			host.Run(new[] { "send Start StartProgressive", "wait 1", "screen", "send PopUp/Positive OnClick" }.Concat(Start).Concat(new[] { "screen", "send Start QuitMatchToMain", "wait 3" }).ToArray());
 			Assert.Equal("Progressive finished", host.Screen("PopUp/Title"));
 			Assert.Equal("1", host.Screen(Script.Container + "/titleValue"));
 			Assert.DoesNotContain("Exception", host.Log);
+			host.Run("send Menus/MainMenu/Versus OnClick", "wait 2", "screen");
+			Assert.Equal("VS", host.Screen(Script.Container + "/title"));
+			Assert.Null(host.Screen("PopUp/Title"));
 		}
 	}
 
