@@ -138,8 +138,8 @@ namespace UnityEngine
         /// of summed frame steps, so 0.2 s are 6 frames of 1/30 s).</summary>
         internal static bool Due(float moment) => Time.time + 1e-4f >= moment;
 
-        /// <summary>Runs one frame: time advances, posted actions and OnFrame, Start for new
-        /// components, Update, coroutines and Invokes, LateUpdate, the OnGUI pass, end-of-frame
+        /// <summary>Runs one frame: time advances, posted actions and OnFrame, OnApplicationPause(false)
+        /// and Start for new components, Update, coroutines and Invokes, LateUpdate, the OnGUI pass, end-of-frame
         /// coroutines, then the destroys that are due.</summary>
         public static void RunFrame()
         {
@@ -153,6 +153,8 @@ namespace UnityEngine
             foreach( var mb in s_behaviours.ToArray() ) {
                 if( mb.m_onEnabled && !mb.m_started && !mb.m_destroyed ) {
                     mb.m_started = true;
+                    // As on Android, a behaviour hears the application resume as it starts, after Awake
+                    Send( mb, "OnApplicationPause", false, true );
                     Call( mb, "Start" );
                 }
             }

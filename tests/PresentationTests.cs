@@ -68,11 +68,14 @@ public class PresentationTests
 	}
 
 	[Fact]
-	public void ClassicSessionAndRatingReachTheServicesOnce()
+	public void ClassicSessionRatingAndCrossPromotionReachTheServices()
 	{
 		using (var host = new HostRun())
 		{
-			host.Run(Script.StartClassic().Concat(new[] { "send Start QuitMatch", "wait 3", "send Start ShowRateApp", "send Start ShowRateApp" }).ToArray());
+			host.Run(Script.StartClassic().Concat(new[] { "send Start QuitMatch", "wait 3", "send Start ShowRateApp", "send Start ShowRateApp", "send Start ShowCrossPromoNews" }).ToArray());
+			Assert.Contains("RDWebManager: NotifyAboutAppStart(paused: False) for app tie", host.Log);
+			Assert.Contains("RDWebManager: OpenNews for app tie", host.Log);
+			Assert.DoesNotContain("Resume", host.Log);
 			Assert.Contains("FlurryAndroid: logEvent ClassicSessionSP (timed)", host.Log);
 			Assert.Contains("FlurryAndroid: endTimedEvent ClassicSessionSP {SessionTerminateReason=QuitToMenu}", host.Log);
 			Assert.Contains("review prompt \"Rate this game\"", host.Log);
