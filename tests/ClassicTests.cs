@@ -41,14 +41,17 @@ public class ClassicTests
 	}
 
 	[Fact]
-	public void TileDroppedOnAnOccupiedCellStaysInTheFeed()
+	public void TileDroppedUnderTheHelpOrOnAnOccupiedCellStaysInTheFeed()
 	{
 		string drag = "drag " + Script.Feed + " " + Script.Cell("[2,2]");
-		using (var host = new HostRun().Run(Script.StartClassic().Concat(new[] { drag, "wait 1", drag, "wait 1", "screen" }).ToArray()))
+		// The first drag meets the help's field blocker; after the help and the intro the cell takes the tile
+		var script = new[] { "send Start StartClassic", "wait 6", drag, "wait 1", "screen" }.Concat(Script.StartClassic().Skip(2));
+		using (var host = new HostRun().Run(script.Concat(new[] { drag, "wait 1", drag, "wait 1", "screen" }).ToArray()))
 		{
-			Assert.NotNull(host.Screen(Script.Cell("[2,2]") + "/Tile(Clone)/labI"));
+			Assert.Single(host.Out.Split('\n'), l => l.StartsWith(Script.Cell("[2,2]") + "/Tile(Clone)/labI"));
 			Assert.NotNull(host.Screen(Script.Feed + "/cell/Tile(Clone)/labI"));
-			Assert.Equal(2, host.Out.Split('\n').Count(l => l.Contains("Tile(Clone)/labI")));
+			// The feed's tile on both screens, the cell's on the last: the second drop placed nothing
+			Assert.Equal(3, host.Out.Split('\n').Count(l => l.Contains("Tile(Clone)/labI")));
 		}
 	}
 }

@@ -27,6 +27,8 @@ public class MultiplayerTests
 			int[] scores = new[] { 0, 1 }.Select(p => int.Parse(host.Screen(Script.Container + "/scoreDisplay/sessionDisplay/playerDisplays" + p + "/round0"))).ToArray();
 			Assert.NotEqual(scores[0], scores[1]);
 			Assert.Equal(scores[0] > scores[1] ? "You win!" : "You lose!", host.Screen(Script.Container + "/scoreDisplay/scoreTopic"));
+			// The match is over: the next-round box and its label are hidden
+			Assert.DoesNotContain("/nextRoundText: ", host.Out);
 			Assert.DoesNotContain("Exception", host.Log);
 		}
 	}

@@ -9,8 +9,8 @@ using Xunit;
 public class PuzzleTests
 {
 	const string Score = Script.Container + "/scoreDisplay";
-	static readonly string[] Start = { "wait 6", "send " + Script.Container + "/helpDisplay Hide", "wait 1" };
-	static readonly string[] Next = { "send " + Score + " Next", "wait 8", "send " + Script.Container + "/helpDisplay Hide", "wait 1" };
+	static readonly string[] Start = { "wait 6", "send " + Script.Container + "/helpDisplay Hide", "wait 3" };
+	static readonly string[] Next = { "send " + Score + " Next", "wait 8", "send " + Script.Container + "/helpDisplay Hide", "wait 3" };
 
 	// In-process the engine's Resources folder is named by the setting (the test assembly may run from a shadow copy)
 	static PuzzleTests() { Environment.SetEnvironmentVariable("TIE_RESOURCES", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")); }
@@ -62,6 +62,8 @@ public class PuzzleTests
 				host.Run(script.Concat(new[] { "screen" }).ToArray());
 				Assert.Equal(id.ToString(), host.Screen(Script.Container + "/titleValue"));
 				if (id == 1) Assert.Null(host.Screen(Score + "/scoreTopic"));
+				// After the help the goal panel shows the puzzle's goals: puzzle 1's lines I0 and J1
+				if (id == 1) Assert.Equal(new[] { "[goalline_I0]", null, "[goalline_J1]" }, new[] { 0, 1, 6 }.Select(l => host.Screen(Script.Container + "/Goals/displayLine/line" + l)));
 				script.AddRange(SolvePuzzle(host, id).Concat(new[] { "wait 5", "screen" }));
 				if (id < 8) script.Add(Next[0]);
 			}

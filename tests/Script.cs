@@ -12,10 +12,10 @@ public static class Script
 
 	public static string Cell(string qr) { return Field + "/Field/Cells/Cell" + qr; }
 
-	/// <summary>Starts a classic game and closes the first-time help.</summary>
+	/// <summary>Starts a classic game, closes the first-time help and waits out the intro.</summary>
 	public static IEnumerable<string> StartClassic()
 	{
-		return new[] { "send Start StartClassic", "wait 6", "send " + Container + "/helpDisplay Hide", "wait 1" };
+		return new[] { "send Start StartClassic", "wait 6", "send " + Container + "/helpDisplay Hide", "wait 3" };
 	}
 
 	/// <summary>Drags the feed's tile onto every cell in turn.</summary>
