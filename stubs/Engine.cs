@@ -139,8 +139,8 @@ namespace UnityEngine
         internal static bool Due(float moment) => Time.time + 1e-4f >= moment;
 
         /// <summary>Runs one frame: time advances, posted actions and OnFrame, OnApplicationPause(false)
-        /// and Start for new components, Update, coroutines and Invokes, LateUpdate, the OnGUI pass, end-of-frame
-        /// coroutines, then the destroys that are due.</summary>
+        /// and Start for new components, Update, coroutines and Invokes, LateUpdate, the OnGUI pass,
+        /// end-of-frame coroutines, then the destroys that are due.</summary>
         public static void RunFrame()
         {
             Time.Advance( FrameStep );
