@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
+// One test at a time: Mono 6.8 crashed the test host once while test threads loaded classes side by side
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Runs the host as the README starts it, with its own PlayerPrefs file, on a command script.</summary>
 public sealed class HostRun : IDisposable
 {
