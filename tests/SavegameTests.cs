@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Savegame, achievements, leaderboards and the unlocks of the modes.</summary>
@@ -54,9 +55,14 @@ public class SavegameTests
 		int[][] tiles;
 		using (var record = new HostRun())
 		{
+			// A save with 100 multiplayer puzzle wins: the round end reports five distinct win achievements
+			var save = new Savegame();
+			save.MPMatchesPuzzleWon = 100;
+			File.WriteAllText(Path.Combine(record.Folder, "PlayerPrefs.txt"), "Savegame\ts\t" + SerializerTests.Compiled().SerializeString(save) + "\n");
 			record.Run(Script.StartClassic().Concat(Script.Cells.SelectMany(c => new[] { "screen", "drag " + Script.Feed + " " + Script.Cell(c), "wait 0.5" })).ToArray());
 			var labels = record.Out.Split('\n').Where(l => l.StartsWith(Script.Feed + "/cell/Tile(Clone)/lab")).Select(l => int.Parse(l.Split(' ')[1])).ToArray();
 			tiles = Enumerable.Range(0, 19).Select(i => labels.Skip(3 * i).Take(3).ToArray()).ToArray();
+			Assert.Equal(5, Regex.Matches(record.Log, @"Achievement completed WinM(ultiplayer)?Puzzle(\d+)").Cast<Match>().Select(m => m.Groups[2].Value).Distinct().Count());
 		}
 		int score;
 		string[] plan = Plan(tiles, out score);

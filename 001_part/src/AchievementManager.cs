@@ -309,10 +309,8 @@ public class AchievementManager  {
 		m_roundEndObserver.AddRule((uint)TrackNames.MultiplayerPuzzleWins, 50f,
 							(int)AchievementType.WinMPuzzle50,
 							ReportAchievement, ReportProgress);
-		// Both the 50-win and 100-win rules for multiplayer puzzle report WinMPuzzle50, so there
-		// is no separate entry for 100 wins.
 		m_roundEndObserver.AddRule((uint)TrackNames.MultiplayerPuzzleWins, 100f,
-							(int)AchievementType.WinMPuzzle50,
+							(int)AchievementType.WinMPuzzle100,
 							ReportAchievement, ReportProgress);
 		
 		// Tile place observer																																													
@@ -534,9 +532,7 @@ public class AchievementManager  {
         s_achievementWlpAndroidGoogle[53] = ""; //WP10
         s_achievementWlpAndroidGoogle[54] = ""; //WP25
         s_achievementWlpAndroidGoogle[55] = ""; //WP50
-        // Slot 55 is written twice, so only the WP100 value is kept, and both the 50-win and
-        // 100-win multiplayer puzzle entries share this slot.
-        s_achievementWlpAndroidGoogle[55] = ""; //WP100
+        s_achievementWlpAndroidGoogle[32] = ""; //WP100
         s_achievementWlpAndroidGoogle[56] = ""; //WV1
         s_achievementWlpAndroidGoogle[57] = ""; //WV10
         s_achievementWlpAndroidGoogle[58] = ""; //WV25
@@ -604,9 +600,7 @@ public class AchievementManager  {
         s_achievementWlpAndroidAmazon[53] = "WinMultiplayerPuzzle10";
         s_achievementWlpAndroidAmazon[54] = "WinMultiplayerPuzzle25";
         s_achievementWlpAndroidAmazon[55] = "WinMultiplayerPuzzle50";
-        // Here as well, the second write to slot 55 replaces "WinMultiplayerPuzzle50" with
-        // "WinMultiplayerPuzzle100".
-        s_achievementWlpAndroidAmazon[55] = "WinMultiplayerPuzzle100";
+        s_achievementWlpAndroidAmazon[32] = "WinMultiplayerPuzzle100";
         s_achievementWlpAndroidAmazon[56] = "WinMultiplayerClassic1";
         s_achievementWlpAndroidAmazon[57] = "WinMultiplayerClassic10";
         s_achievementWlpAndroidAmazon[58] = "WinMultiplayerClassic25";
@@ -674,7 +668,7 @@ public class AchievementManager  {
         s_achievementWlpIPhone[53] = "WinMultiplayerPuzzle10";
         s_achievementWlpIPhone[54] = "WinMultiplayerPuzzle25";
         s_achievementWlpIPhone[55] = "WinMultiplayerPuzzle50";
-        s_achievementWlpIPhone[55] = "WinMultiplayerPuzzle100";
+        s_achievementWlpIPhone[32] = "WinMultiplayerPuzzle100";
         s_achievementWlpIPhone[56] = "WinMultiplayerClassic1";
         s_achievementWlpIPhone[57] = "WinMultiplayerClassic10";
         s_achievementWlpIPhone[58] = "WinMultiplayerClassic25";
@@ -742,7 +736,7 @@ public class AchievementManager  {
         s_achievementGalvelioAndroidGoogle[53] = ""; //WP10
         s_achievementGalvelioAndroidGoogle[54] = ""; //WP25
         s_achievementGalvelioAndroidGoogle[55] = ""; //WP50
-        s_achievementGalvelioAndroidGoogle[55] = ""; //WP100
+        s_achievementGalvelioAndroidGoogle[32] = ""; //WP100
         s_achievementGalvelioAndroidGoogle[56] = ""; //WV1
         s_achievementGalvelioAndroidGoogle[57] = ""; //WV10
         s_achievementGalvelioAndroidGoogle[58] = ""; //WV25
@@ -810,7 +804,7 @@ public class AchievementManager  {
         s_achievementGalvelioAndroidAmazon[53] = ""; //WP10
         s_achievementGalvelioAndroidAmazon[54] = ""; //WP25
         s_achievementGalvelioAndroidAmazon[55] = ""; //WP50
-        s_achievementGalvelioAndroidAmazon[55] = ""; //WP100
+        s_achievementGalvelioAndroidAmazon[32] = ""; //WP100
         s_achievementGalvelioAndroidAmazon[56] = ""; //WV1
         s_achievementGalvelioAndroidAmazon[57] = ""; //WV10
         s_achievementGalvelioAndroidAmazon[58] = ""; //WV25
@@ -881,7 +875,7 @@ public class AchievementManager  {
         s_achievementGalvelioIPhone[53] = ""; //WP10
         s_achievementGalvelioIPhone[54] = ""; //WP25
         s_achievementGalvelioIPhone[55] = ""; //WP50
-        s_achievementGalvelioIPhone[55] = ""; //WP100
+        s_achievementGalvelioIPhone[32] = ""; //WP100
         s_achievementGalvelioIPhone[56] = ""; //WV1
         s_achievementGalvelioIPhone[57] = ""; //WV10
         s_achievementGalvelioIPhone[58] = ""; //WV25
