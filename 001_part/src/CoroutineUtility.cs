@@ -45,8 +45,8 @@ public class StatefullCoroutine
 	}
 	
 	/// <summary>
-	/// Stops waiting as soon as any coroutine reports a RunState other than Running. A null or
-	/// empty list ends at once and the callback never runs.
+	/// Waits until no coroutine reports RunState Running any more. A null or empty list ends at
+	/// once and the callback never runs.
 	/// </summary>
 	public static IEnumerator WaitForAll(IList<StatefullCoroutine> coroutines, Action callBack = null)
 	{
@@ -58,11 +58,12 @@ public class StatefullCoroutine
 		bool todo = true;
 		while( todo )
 		{
+			todo = false;
 			foreach( StatefullCoroutine sc in coroutines )
 			{
-				if( sc.State.RunState != CoroutineRunState.Running )
+				if( sc.State.RunState == CoroutineRunState.Running )
 				{
-					todo = false;
+					todo = true;
 				}
 			}
 			
@@ -129,12 +130,12 @@ public class CoroutineUtil
 	}
 	
 	/// <summary>
-	/// The callback runs one frame after the call.
+	/// The callback runs time seconds after the call.
 	/// </summary>
 	private IEnumerator DelayCallCoroutine(Action callback, float time)
 	{
 		DebugUtil.Log("DelayCallCoroutine:time:" + time);
-		yield return null;
+		yield return new WaitForSeconds(time);
 		
 		DebugUtil.Log("DelayCallCoroutine:callback");
 		callback();
