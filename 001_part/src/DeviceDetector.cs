@@ -9,7 +9,7 @@ using UnityEngine;
         public DeviceDetector ()
         {
             // Screen.dpi can be zero when the platform cannot report it, giving infinite or NaN
-            // inches here.
+            // inches here; such a device is not taken for a tablet.
             var xInches = Screen.width / Screen.dpi; 
 	        var yInches = Screen.height / Screen.dpi;
 	        // Diagonal in inches, e.g. 1200x1920 at 320 dpi gives 3.75 by 6.0, about 7.08 inches,
@@ -18,7 +18,7 @@ using UnityEngine;
 
 	        // Decided once at construction; a later change of resolution or orientation does not
 	        // update it.
-	        isTablet = inches > minimumTabletSize;
+	        isTablet = Screen.dpi > 0 && inches > minimumTabletSize;
         }
         public bool IsTablet()
         {

@@ -8,7 +8,7 @@ public static class GameHelper {
 	public static int CreateSeed()
 	{
 		// Mixes the tick count with a Guid hash so seeds made in the same tick still differ.
-		return Environment.TickCount | Guid.NewGuid().GetHashCode();
+		return Environment.TickCount ^ Guid.NewGuid().GetHashCode();
 	}
 
 	class TaggedRandom<T>

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 public class SceneRoot : MonoBehaviour {
 
 	/// <summary>
-	/// At most one live service per interface type. A null entry counts as free, but Add still
-	/// throws on its key.
+	/// At most one live service per interface type. A null entry counts as free and is replaced.
 	/// </summary>
 	private Dictionary<System.Type, ILogic> m_services = new Dictionary<System.Type, ILogic>();
 
@@ -38,7 +37,7 @@ public class SceneRoot : MonoBehaviour {
 		if (m_services.TryGetValue (key, out test) && test != null) {
 			throw new System.Exception("Type " + key.ToString() + " already registerd");
 		}
-		m_services.Add (key, (ILogic)Obj);
+		m_services[key] = (ILogic)Obj;
 	}
 
 	/// <summary>

@@ -50,6 +50,14 @@ public class SplitScreen : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy () {
+		if (m_tex != null) {
+			foreach (RenderTexture rt in m_tex) {
+				rt.Release();
+			}
+		}
+	}
+
 	void OnGUI () {
 
 		if (m_sourceCam.Length == 2) {

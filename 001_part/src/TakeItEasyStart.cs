@@ -1418,6 +1418,7 @@ public class TakeItEasyStart : MonoBehaviour
             m_mpSession.RoundSetup -= MultiplayerSession_RoundSetup;
             m_mpSession.RoundStart -= MultiplayerSession_RoundStart;
             m_mpSession.RoundEnd -= MultiplayerSession_RoundEnd;
+            m_mpSession.ContainerStateUpdate -= MultiplayerSession_ContainerStateUpdate;
             m_mpSession.Stop();
             m_mpSession = null;
         }

@@ -7,7 +7,7 @@ public struct TiePositiondTile : IHexCell, System.IEquatable<TiePositiondTile>
     /// <summary>
     /// AllowDrop is left false here.
     /// </summary>
-    public TiePositiondTile(TieTile tile, int q, int r, bool isFixed)
+    public TiePositiondTile(TieTile tile, int q, int r, bool isFixed) : this()
     {
         Tile = tile;
         Q = q;
