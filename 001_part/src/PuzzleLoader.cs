@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 /// <summary>
@@ -370,8 +371,7 @@ public class PuzzleLoader
     }
 
     /// <summary>
-    /// field may be null, as TestPuzzle passes; PlaceTiles then places nothing and ShuffleSolved
-    /// must not be reached with null.
+    /// field may be null, as TestPuzzle passes; PlaceTiles and ShuffleSolved then do nothing.
     /// </summary>
     private void LoadFile(string fileName, Constructor constructor, IHexField field)
     {
@@ -481,7 +481,7 @@ public class PuzzleLoader
         // negative result yields none, since GenerateRandom returns empty for count <= 0.
         int fillCount = Mathf.Max(maxTileCount - constructor.TileCount - randomTiles.Count);
 
-        randomTiles.AddRange(GenerateRandom(fillCount, constructor.UsedTiles()));
+        randomTiles.AddRange(GenerateRandom(fillCount, constructor.UsedTiles().Concat(randomTiles)));
         // Listed and generated tiles are shuffled together so listed tiles do not always take the
         // first free cells.
         GameHelper.Shuffle(randomTiles, new System.Random(UnityEngine.Random.Range(int.MaxValue, int.MinValue)));
@@ -835,6 +835,11 @@ public class PuzzleLoader
     /// </summary>
     private void ShuffleSolved(IHexField field)
     {
+        if (field == null)
+        {
+            return;
+        }
+
         Stack<SolvedLine> solvedLines = new Stack<SolvedLine>();
         FieldAnalyser analyser = new FieldAnalyser(field, 1, false);
         analyser.Analyse();
