@@ -228,11 +228,17 @@ public class TieRoundSet
 	
 	public bool HasSpecialType(TieTileType type)
 	{
-		// Looks only at the static fill tiles, not at this set's feed or field, and ignores the
-		// instance entirely.
-		foreach (var tile in s_fillTiles)
+		// Looks at this set's feed and field.
+		foreach (var tile in m_feed)
 		{
 			if (tile.Type == type)
+			{
+				return true;
+			}
+		}
+		foreach (var posTile in m_field)
+		{
+			if (posTile.Tile.Type == type)
 			{
 				return true;
 			}
