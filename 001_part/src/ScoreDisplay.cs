@@ -344,9 +344,9 @@ public class ScoreDisplay : MonoBehaviour {
 	
 	private void Next() {
 
-		// An empty next-round text blocks the single-player actions; the round is still marked as
-		// checked.
-		if (!m_multi && !(m_nextRoundText.text == string.Empty)) {
+		// An empty next-round text blocks the single-player actions (a panel without the label does
+		// not); the round is still marked as checked.
+		if (!m_multi && !(m_nextRoundText != null && m_nextRoundText.text == string.Empty)) {
 			if (FieldAnalyser.Mode == TakeItEasyMode.Normal || FieldAnalyser.Mode == TakeItEasyMode.Versus) {
 				m_start.ReplayMatch ();
 			}
