@@ -592,11 +592,11 @@ public class TieContainerLocal : TieContainerBase
         m_lastPlace = GameTime.TimeSinceLevelLoad;
         while (!Completed)
         {
-            // A tile is forced once time seconds pass since m_lastPlace. OnCellBound moves
-            // m_lastPlace forward, so each placement restarts the countdown.
+            // A tile is forced once time seconds pass since m_lastPlace, and the loop waits for it.
+            // OnCellBound moves m_lastPlace forward, so each placement restarts the countdown.
             if (m_lastPlace + time <= GameTime.TimeSinceLevelLoad)
             {
-                AutoPlaceOneTile(false);
+                yield return StartCoroutine(AutoPlaceOneTileWorker(false, 0));
             }
             yield return null;
         }
