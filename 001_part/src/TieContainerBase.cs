@@ -27,10 +27,9 @@ public abstract class TieContainerBase : MonoBehaviour
         var col = Services.Theme.CurrentTheme.PlayerBackgroundColors[colorId];
         if (animate)
         {
-            // Stopping by name only halts a fade started by name; the fade below is started from
-            // an IEnumerator, so an earlier fade can keep running and both write the colour.
+            // The fade is started by name, so stopping by name halts an earlier fade.
             StopCoroutine("ChangeBackgroundColor");
-            StartCoroutine(ChangeBackgroundColor(col));
+            StartCoroutine("ChangeBackgroundColor", col);
         }
         else
         {
@@ -38,20 +37,21 @@ public abstract class TieContainerBase : MonoBehaviour
         }
     }
 
-    IEnumerator ChangeBackgroundColor(Color newColor)
+    protected IEnumerator ChangeBackgroundColor(Color newColor)
     {
         float time = 0.5F;
         float elapsedTime = 0.0F;
         Color startingColor = m_background.color;
         // Each frame lerps from the colour captured at the start, so the fade always takes about
-        // half a second whatever the start colour. The last step can stop just short of newColor,
-        // because elapsedTime may pass 0.5 before reaching exactly 1.
+        // half a second whatever the start colour. elapsedTime may pass 0.5 before the fraction
+        // reaches exactly 1, so newColor is set once the loop ends.
         while (elapsedTime <= time)
         {
             m_background.color = Color.Lerp(startingColor, newColor, elapsedTime / time);
             elapsedTime += Time.deltaTime;
             yield return null;
         }
+        m_background.color = newColor;
     }
 
     /// <summary>
