@@ -11,7 +11,8 @@ public class PlayerResultDisplay : MonoBehaviour {
 	[SerializeField] private UILabel m_name;
 	[SerializeField] private UILabel[] m_round;
 	/// <summary>
-	/// m_boxes and m_highlights must be at least as long as m_round.
+	/// m_boxes must be at least as long as m_round, and m_highlights longer: its last entry is the
+	/// total's.
 	/// </summary>
 	[SerializeField] private UIWidget[] m_boxes;
 	[SerializeField] private UISprite[] m_highlights;

@@ -29,11 +29,17 @@ public class PuzzleGoal : IEquatable<PuzzleGoal>
 	{
 		if (obj is PuzzleGoal)
 		{
-			// This is reference comparison, not the typed Equals below.
-			return this == (PuzzleGoal)obj;
+			// The typed Equals below, so both overloads agree.
+			return Equals((PuzzleGoal)obj);
 		}
 
 		return false;
+	}
+
+	// Equal goals are of one type; the values they compare can change as the goal is checked.
+	public override int GetHashCode()
+	{
+		return GetType().GetHashCode();
 	}
 
 	public virtual bool Equals(PuzzleGoal obj)
