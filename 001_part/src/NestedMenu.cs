@@ -133,9 +133,9 @@ public class NestedMenu : MonoBehaviour {
         bool hasAnim = m_anim != null && animate && !m_state;
         m_state = true;
         SyncCoroutine syncHideOthers = new SyncCoroutine();
-        HideOthers(syncHideOthers, MenuName, false, animate, false, PlayShowAnim);
+        HideOthers(syncHideOthers, MenuName, false, animate);
         if (hasAnim) {
-            // When animated, PlayShowAnim runs as the callback once the sibling hides are started;
+            // When animated, PlayShowAnim runs as WaitForAll's callback once a sibling hide is done;
             // it starts the open animation and cuts off any sibling still visible.
             yield return StartCoroutine(syncHideOthers.WaitForAll(PlayShowAnim));
         } else {
@@ -157,7 +157,7 @@ public class NestedMenu : MonoBehaviour {
         }
 
         SendMessageUpwards("MenuShowDone", GlobalPath, SendMessageOptions.DontRequireReceiver);
-        BroadcastMessage("MenuShowDonw", GlobalPath, SendMessageOptions.DontRequireReceiver);
+        BroadcastMessage("MenuShowDone", GlobalPath, SendMessageOptions.DontRequireReceiver);
 
         state.RunState = CoroutineRunState.Stoped;
     }
@@ -179,6 +179,9 @@ public class NestedMenu : MonoBehaviour {
             foreach (KeyValuePair<string, List<NestedMenu>> entry in m_subMenu) {
                 if (entry.Key != ignoreName) {
                     foreach (NestedMenu subMenuIt in entry.Value) {
+                        if (subMenuIt == null) {
+                            continue;
+                        }
                         if (sync != null) {
                             StatefullCoroutine co = sync.Create();
                             co.Start(this, subMenuIt.Hide(co.State, animate, callback));
@@ -257,7 +260,7 @@ public class NestedMenu : MonoBehaviour {
         if (state != null) {
             state.RunState = CoroutineRunState.Stoped;
         }
-        if (hasAnim) {
+        if (hasAnim && !m_alwaysActive) {
             yield return new WaitForSeconds(0.1f);
             gameObject.SetActive(false);
         }
