@@ -39,7 +39,7 @@ public class PuzzleSelect : MonoBehaviour {
 	{
 		if(m_pageAnimRoot != null)
 		{
-			m_pageAnimTargetPos = m_pageAnimRoot.transform.position;
+			m_pageAnimTargetPos = m_pageAnimRoot.transform.localPosition;
 		}
 	}
 	
