@@ -5,7 +5,7 @@ public class QUAVIREXCrossPromo : MonoBehaviour {
 	[SerializeField] private string m_appId;
 	[SerializeField] private string m_itunesAppId;
 	
-	private QUAVIREXCrossPromo m_instance;
+	private static QUAVIREXCrossPromo m_instance;
 	
 	/// <summary>
 	/// Keeps a single persistent instance across scene loads.
@@ -15,6 +15,7 @@ public class QUAVIREXCrossPromo : MonoBehaviour {
 		if (m_instance != null) 
 		{
 			Destroy (this);
+			return;
 		}
 		else
 		{
@@ -32,6 +33,11 @@ public class QUAVIREXCrossPromo : MonoBehaviour {
 		InitRateApp();
 	}
 	
+	
+	void OnDestroy()
+	{
+		EtceteraAndroidManager.askForReviewWillOpenMarketEvent -= EtceteraAndroidManager_askForReviewWillOpenMarketEvent;
+	}
 	
 	void OnApplicationPause(bool pause) {
 		QUAVIREXDataService.RDWebManager.AppID = m_appId;
