@@ -23,8 +23,9 @@ public class RuntimeLogger : MonoBehaviour, DebugUtil.ILogger, DebugUtil.IContro
 		public Action Command { get; set; }
 		
 		public void Check() {
-			State = GUILayout.Button(Label);
-			if (State && Command != null) {
+			bool clicked = GUILayout.Button(Label);
+			State |= clicked;
+			if (clicked && Command != null) {
 				try {
 					Command.Invoke();
 				} catch (Exception ex) {
@@ -151,8 +152,7 @@ public class RuntimeLogger : MonoBehaviour, DebugUtil.ILogger, DebugUtil.IContro
 		// Display Watches
 		GUILayout.Label("Watches", STYLE_HEADER);
 		foreach (var pair in m_watches) {
-			// A null watched value throws here.
-			GUILayout.Label(pair.Key + ":\t" + pair.Value.ToString(), STYLE_CONTENT);			
+			GUILayout.Label(pair.Key + ":\t" + pair.Value, STYLE_CONTENT);			
 		}
 		GUILayout.Label("Frame:\t" + Time.frameCount);
 		// Display log
@@ -164,14 +164,16 @@ public class RuntimeLogger : MonoBehaviour, DebugUtil.ILogger, DebugUtil.IContro
 	}
 	
 	/// <summary>
-	/// Returns whether the button was clicked in the last OnGUI pass; the first query creates it
+	/// Returns whether the button was clicked since the last query; the first query creates it
 	/// and returns false.
 	/// </summary>
 	public bool QueryButton(string label) {
 		foreach (var b in m_buttons) {
 			if (b.Label == label) {
 				b.RequestTime = Time.frameCount;
-				return b.State;
+				bool state = b.State;
+				b.State = false;
+				return state;
 			}
 		}
 		// The button has no Command, so Check only records State for the caller to read.
