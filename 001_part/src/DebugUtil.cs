@@ -129,7 +129,7 @@ public class DebugUtil {
     public static void LogError(Exception ex)
     {
         // Logs the message followed by the stack trace.
-        s_logger.Log(LogLevel.Error, ex.Message+"\n\r+"+ ex.StackTrace);
+        s_logger.Log(LogLevel.Error, ex.Message+"\r\n"+ ex.StackTrace);
     }
 
 
@@ -159,18 +159,18 @@ public class DebugUtil {
     }
 
     /// <summary>
-    /// The option index is the position in Enum.GetNames, converted back with Enum.ToObject. This
-    /// matches only enums whose values are 0, 1, 2 in order. For values 0 and 5, picking the second
-    /// name returns 1. A non-enum T returns selected unchanged.
+    /// The option index is the position of the value in Enum.GetValues, which lists the values in
+    /// the order of Enum.GetNames. A non-enum T returns selected unchanged.
     /// </summary>
     public static T QueryOptionEnum<T>(string label, T selected) where T : struct, IComparable, IConvertible, IFormattable
     {
         Type t = typeof(T);
         if( t.IsEnum )
         {
-            int idx = Convert.ToInt32(selected);
+            Array values = Enum.GetValues(t);
+            int idx = Array.IndexOf(values, selected);
             int ret = s_controlPanel.QueryOption( label, Enum.GetNames(t), idx );
-            return (T)Enum.ToObject(t, ret);
+            return (T)values.GetValue(ret);
         }
         else
         {

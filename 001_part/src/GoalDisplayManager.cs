@@ -80,6 +80,7 @@ public class GoalDisplayManager : MonoBehaviour
 	
 	void Update () 
 	{
+		if (m_analyser == null) return;
 		// Displays refresh only when the analyser's check counter changes, not every frame.
 		int check = m_analyser.Analyser.LastCheck;
 		if(check != m_lastCheck)

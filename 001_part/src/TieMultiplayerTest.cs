@@ -49,6 +49,14 @@ public class TieMultiplayerTest : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (m_isBound)
+        {
+            Services.MultiplayerServiceProvider.MessageRecived -= new Action<byte[]>(MultiplayerServiceProvider_MessageRecived);
+        }
+    }
+
     void MultiplayerServiceProvider_MessageRecived(byte[] obj)
     {
         m_lastMassage = BitConverter.ToString(obj);

@@ -40,11 +40,10 @@ public class UICountAnim : MonoBehaviour {
             m_label.text = m_text;
             return;
         }
+        // A running CountAnim is stopped first, so only the new text writes the label.
+        StopAllCoroutines();
         int actVal, newVal;
         if (int.TryParse(m_label.text, out actVal) && int.TryParse(m_text, out newVal) && actVal != newVal) {
-            // Stopping by string does not stop a coroutine started from an IEnumerator, so a
-            // running CountAnim is not halted here.
-            StopCoroutine("CountAnim");
             StartCoroutine(CountAnim(actVal, newVal, m_animTime));
         } else {
             m_label.text = m_text;
