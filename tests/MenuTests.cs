@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Menus, the puzzle pages, the cross-promotion object and the debug overlay: in-process.</summary>
+public class MenuTests : IDisposable
+{
+	/// <summary>Records the menu messages its object hears.</summary>
+	public class Recorder : MonoBehaviour
+	{
+		public readonly List<string> Heard = new List<string>();
+		void MenuShowDone(string path) { Heard.Add("MenuShowDone " + path); }
+	}
+
+	const BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic;
+	readonly List<GameObject> m_roots = new List<GameObject>();
+
+	public MenuTests()
+	{
+		System.Environment.SetEnvironmentVariable("TIE_RESOURCES", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"));
+	}
+
+	public void Dispose()
+	{
+		foreach (var go in m_roots) UnityEngine.Object.DestroyImmediate(go);
+		// A fresh menu manager for the next test: the destroyed one compares equal to null
+		UnityEngine.Object.DestroyImmediate(NestedMenuManager.Root.gameObject);
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, Flags).SetValue(target, value);
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) Engine.RunFrame();
+	}
+
+	GameObject Root(string name)
+	{
+		var go = new GameObject(name);
+		m_roots.Add(go);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A menu object; with an animator whose clips last one second.</summary>
+	static NestedMenu Menu(GameObject go, bool animated = false, bool alwaysActive = false)
+	{
+		var menu = go.AddComponent<NestedMenu>();
+		if (animated) Set(menu, "m_anim", go.AddComponent<Animator>());
+		Set(menu, "m_alwaysActive", alwaysActive);
+		return menu;
+	}
+
+	[Fact]
+	public void ShowDoneReachesTheMenusChildren()
+	{
+		var menu = Root("MenuTestsShown");
+		Menu(menu);
+		var content = Child(menu, "Content").AddComponent<Recorder>();
+		Frames(1);
+		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsShown", true);
+		Frames(10);
+		Assert.Contains("MenuShowDone MenuTestsShown", content.Heard);
+	}
+
+	[Fact]
+	public void MenuWithoutAnimatorShowsWhileAnOpenSiblingHidesAnimated()
+	{
+		var plain = Root("MenuTestsPlain");
+		Menu(plain);
+		var overlay = Root("MenuTestsOverlay");
+		Menu(overlay, true);
+		Frames(1);
+		// The overlay opens with its animation without becoming the current menu
+		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsOverlay", true, true, false);
+		Frames(60);
+		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsPlain", true);
+		Frames(60);
+		Assert.False(overlay.activeSelf);
+		Assert.True(plain.activeSelf);
+		Assert.False(NestedMenuManager.Root.MenuShwitchActive);
+	}
+
+	[Fact]
+	public void AlwaysActiveMenuStaysVisibleAfterItsAnimatedHide()
+	{
+		Menu(Root("MenuTestsOther"));
+		var always = Root("MenuTestsAlways");
+		Menu(always, true, true);
+		Frames(1);
+		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsAlways", true);
+		Frames(60);
+		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsOther", true);
+		Frames(60);
+		Assert.True(always.activeSelf);
+	}
+
+	[Fact]
+	public void NewPageSettlesWhereThePageRootSitsUnderAnOffsetScaledParent()
+	{
+		var ui = Root("MenuTestsUI");
+		ui.transform.position = new Vector3(100f, 50f, 0f);
+		ui.transform.localScale = new Vector3(2f, 2f, 2f);
+		var page = Child(ui, "Page");
+		page.transform.localPosition = new Vector3(10f, 0f, 0f);
+		var select = Child(ui, "Select").AddComponent<PuzzleSelect>();
+		Set(select, "m_pageAnimRoot", page);
+		Set(select, "m_animTime", 0.2f);
+		Set(select, "m_pages", 2);
+		Set(select, "m_descLocal", new[] { "LEVEL_DESC_1", "LEVEL_DESC_2" });
+		foreach (var name in new[] { "m_nextButtonBlocker", "m_nextButtonOverlay", "m_lastButtonBlocker" })
+			Set(select, name, Child(ui, name));
+		foreach (var name in new[] { "m_name", "m_desc", "m_nextLevelRequirement", "m_puzzlesSolvedLabel" })
+			Set(select, name, Child(ui, name).AddComponent<UILabel>());
+		Frames(1);
+		// Back from the second page to the first, which is always open
+		Set(select, "m_activePage", 2);
+		select.SendMessage("LastPage");
+		Frames(30);
+		Assert.Equal(1, (int)typeof(PuzzleSelect).GetField("m_activePage", Flags).GetValue(select));
+		Assert.Equal(new Vector3(10f, 0f, 0f), page.transform.localPosition);
+	}
+
+	[Fact]
+	public void ASecondCrossPromotionObjectRemovesItself()
+	{
+		var first = Root("MenuTestsPromo1");
+		Set(first.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
+		Frames(1);
+		// The scene loaded again brings its own copy
+		var second = Root("MenuTestsPromo2");
+		Set(second.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
+		Frames(2);
+		Assert.NotNull(first.GetComponent<QUAVIREXCrossPromo>());
+		Assert.Null(second.GetComponent<QUAVIREXCrossPromo>());
+	}
+
+	[Fact]
+	public void QueriedButtonReportsAClickAfterTheRepaintPass()
+	{
+		var go = Root("MenuTestsLogger");
+		go.SetActive(false);
+		var logger = go.AddComponent<RuntimeLogger>();
+		Set(logger, "m_messages", new Queue<string>());
+		var onGui = typeof(RuntimeLogger).GetMethod("OnGUI", Flags);
+		Assert.False(logger.QueryButton("Next"));
+		// Unity runs OnGUI once per event: the click's pass, then the repaint
+		Engine.GuiPress = "Next";
+		onGui.Invoke(logger, null);
+		onGui.Invoke(logger, null);
+		Assert.True(logger.QueryButton("Next"));
+		// One click is reported once
+		onGui.Invoke(logger, null);
+		Assert.False(logger.QueryButton("Next"));
+	}
+}
