@@ -135,7 +135,7 @@ public class NestedMenu : MonoBehaviour {
         SyncCoroutine syncHideOthers = new SyncCoroutine();
         HideOthers(syncHideOthers, MenuName, false, animate);
         if (hasAnim) {
-            // When animated, PlayShowAnim runs as WaitForAll's callback once a sibling hide is done;
+            // When animated, PlayShowAnim runs as WaitForAll's callback once the sibling hides are done;
             // it starts the open animation and cuts off any sibling still visible.
             yield return StartCoroutine(syncHideOthers.WaitForAll(PlayShowAnim));
         } else {
