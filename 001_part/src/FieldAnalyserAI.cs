@@ -109,14 +109,15 @@ public class FieldAnalyserAI
 						break;
 					}
 				}
-				// Rating for every empty cell of the line; lines with no set value keep -2.
+				// Rating for every empty cell of the line; lines with no set value or with a mismatched
+				// tile keep -2.
 				float mark = -2;
 				int lineLenght = ((HexField)m_field).GetLineLenght(aiA,row);
 				int freeFields = lineLenght  - (curScore[0] + curScore[1] + curCoin);
 				// Called after the walk, so if the line had no value the AI tile's own value
 				// becomes curValue.
 				bool enabledValue = m_analyser.CheckTile(aiTile,curAxial,ref curValue);
-				if(!triggered && curValue != -1 && enabledValue){
+				if(!triggered && !lineLocked && curValue != -1 && enabledValue){
 					// Fewer free cells raise the rating, e.g. length 5, value 9 and 2 free gives
 					// 5*9/1 = 45.
 					mark = lineLenght * curValue/( freeFields / 2.0f);
