@@ -58,7 +58,7 @@ public class HexField : IHexField
 	private List<List<QRCoordinate>> m_lineStart;
 
 	/// <summary>
-	/// Returns null for an unknown lineId; callers iterating it would throw.
+	/// Yields no cell for an unknown lineId.
 	/// </summary>
 	public IEnumerable<IHexCell> WalkAxial(HexAxial axial, int lineId){
 		var list = m_lineStart[(int)axial];
@@ -66,7 +66,7 @@ public class HexField : IHexField
 			var coord = list[lineId];
 			return WalkAxial(axial,coord.Q,coord.R);
 		}
-		return null;
+		return new IHexCell[0];
 	}
 
 	public IEnumerable<IHexCell> WalkAxial(HexAxial axial, int startQ, int startR) {
