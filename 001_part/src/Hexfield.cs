@@ -217,7 +217,7 @@ public class HexField : IHexField
 	public void InitializeLines(string config){
 
 		// Each line reads "Axis;Q;R"; the order within an axis sets the line id.
-		var lines = config.Split(new char[]{'\n'});
+		var lines = config.Split(new char[]{'\r','\n'}, StringSplitOptions.RemoveEmptyEntries);
 		m_lineStart = new List<List<QRCoordinate>>(3);
 		m_lineStart.Add(new List<QRCoordinate>());
 		m_lineStart.Add(new List<QRCoordinate>());
