@@ -251,8 +251,7 @@ public class HexFieldComponent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// IsFixed is applied after binding here, unlike FillFromSet, so the bind does not yet see the
-	/// final fixed flag.
+	/// As in FillFromSet, IsFixed is applied before binding, so the bind sees the fixed flag.
 	/// </summary>
 	public void FillFromContainerState( TieContainerState state, TileFeed feed, bool animate )
 	{
@@ -262,6 +261,7 @@ public class HexFieldComponent : MonoBehaviour
         foreach (TiePositiondTile tile in state.Field)
         {
             HexCell cell = (HexCell)Field.GetCell(tile.Q, tile.R);
+            cell.IsFixed = tile.IsFixed;
             if (cell.IsBound)
             {
                 cell.Tile.TileData = tile.Tile;
@@ -273,7 +273,6 @@ public class HexFieldComponent : MonoBehaviour
                 if (animate)
                     feed.SpawnAnim(t);
             }
-            cell.IsFixed = tile.IsFixed;
         }
 	}
     
