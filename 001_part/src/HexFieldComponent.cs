@@ -155,9 +155,11 @@ public class HexFieldComponent : MonoBehaviour
             }
         }
         // Second pass catches cells under the root that are missing from m_cells, e.g. after a
-        // scene reload in the editor.
+        // scene reload in the editor, and takes every cell off the root, so cells that Destroy
+        // removes only at the end of the frame are not collected again.
         foreach (HexCell cell in m_cellRoot.GetComponentsInChildren<HexCell>())
         {
+            cell.transform.parent = null;
             if (Application.isPlaying)
                 Destroy(cell.gameObject);
             else
