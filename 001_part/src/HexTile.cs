@@ -428,6 +428,11 @@ public class HexTile : MonoBehaviour, IHexTile
         DestroyEffect(HexAxial.K);
 
 		m_isSolved	= new bool[] { false, false, false };
+		// Greyed bars take their line colour back before the flags say valid again.
+		for( int i = 0; i < 3; i++ )
+		{
+			SetAxialEffect( (HexAxial)i, 0, true, false );
+		}
         m_isValid = new bool[] { true, true, true };
     }
 
