@@ -328,6 +328,7 @@ public class HexTile : MonoBehaviour, IHexTile
 				{
 					sprite.color = newBarColor;
 				}
+				sprite.depth = BAR_DEPTH + value;
 			}
 			else
 			{
