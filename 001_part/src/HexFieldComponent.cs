@@ -155,9 +155,11 @@ public class HexFieldComponent : MonoBehaviour
             }
         }
         // Second pass catches cells under the root that are missing from m_cells, e.g. after a
-        // scene reload in the editor.
+        // scene reload in the editor, and takes every cell off the root, so cells that Destroy
+        // removes only at the end of the frame are not collected again.
         foreach (HexCell cell in m_cellRoot.GetComponentsInChildren<HexCell>())
         {
+            cell.transform.parent = null;
             if (Application.isPlaying)
                 Destroy(cell.gameObject);
             else
@@ -251,8 +253,7 @@ public class HexFieldComponent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// IsFixed is applied after binding here, unlike FillFromSet, so the bind does not yet see the
-	/// final fixed flag.
+	/// As in FillFromSet, IsFixed is applied before binding, so the bind sees the fixed flag.
 	/// </summary>
 	public void FillFromContainerState( TieContainerState state, TileFeed feed, bool animate )
 	{
@@ -262,6 +263,7 @@ public class HexFieldComponent : MonoBehaviour
         foreach (TiePositiondTile tile in state.Field)
         {
             HexCell cell = (HexCell)Field.GetCell(tile.Q, tile.R);
+            cell.IsFixed = tile.IsFixed;
             if (cell.IsBound)
             {
                 cell.Tile.TileData = tile.Tile;
@@ -273,7 +275,6 @@ public class HexFieldComponent : MonoBehaviour
                 if (animate)
                     feed.SpawnAnim(t);
             }
-            cell.IsFixed = tile.IsFixed;
         }
 	}
     
