@@ -263,7 +263,7 @@ public class UnitySoundEvent : ISoundEvent
         if( IsPlaying ) {
             switch( effect ) {
                 case SoundEffect.FadeIn:
-                    m_imp.FadeIn( this, m_source, 2.0f, Stop );
+                    m_imp.FadeIn( this, m_source, 2.0f, null );
                     break;
 
                 case SoundEffect.FadeOut:

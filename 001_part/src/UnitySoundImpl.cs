@@ -391,8 +391,6 @@ public class UnitySoundImpl : MonoBehaviour, ISoundImplementation {
         // Snaps to the target to remove the last frame's overshoot.
         source.volume = channel.InternalVolume;
 
-        source.Stop();
-
         if (callback != null)
         {
             callback();
