@@ -161,9 +161,9 @@ public class UnitySoundChannel
     public bool CheckSingleChannelPlay( UnitySoundEvent soundEvent )
     {
         if( m_singleEvent ) {
-            if( m_activeSingleEvent != null ) {
-                // Replaying the active event is refused; a different event fades the old one out
-                // and takes over.
+            if( m_activeSingleEvent != null && m_activeSingleEvent.IsPlaying ) {
+                // Replaying the event still playing is refused; a different event fades the old one
+                // out and takes over. A finished or stopped event no longer holds the channel.
                 if( soundEvent.Name == m_activeSingleEvent.Name ) {
                     return false;
                 }
