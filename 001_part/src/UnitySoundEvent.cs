@@ -214,6 +214,9 @@ public class UnitySoundEvent : ISoundEvent
     {
         m_source.Stop();
         m_source = null;
+        if( m_watchEnd != null ) {
+            m_watchEnd.CommandState = CoroutineCommandState.Cancel;
+        }
     }
     
     /// <summary>
