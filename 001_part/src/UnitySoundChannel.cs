@@ -116,6 +116,8 @@ public class UnitySoundChannel
         while( m_sourcesUnused.Count > 0 ) {
             var source = m_sourcesUnused.Pop( );
             if( !source.isPlaying ) {
+                // A fade may have left the reused source at another volume.
+                source.volume = m_internalVolume;
                 MapEvent( source, soundEvent );
                 return source;
             }
@@ -130,6 +132,16 @@ public class UnitySoundChannel
         m_sources.Add( aSource );
         MapEvent( aSource, soundEvent );
         return aSource;
+    }
+
+    /// <summary>
+    /// Returns an event's source to the unused stack; a source reclaimed meanwhile is left out.
+    /// </summary>
+    internal void ReleaseSource( AudioSource source )
+    {
+        if( m_sources.Contains( source ) ) {
+            m_sourcesUnused.Push( source );
+        }
     }
 
     /// <summary>
@@ -203,14 +215,15 @@ public class UnitySoundChannel
     /// </summary>
     public void RecalimSources()
     {
-        // Destroyed sources stay in the list and read as null afterwards, which the other loops
-        // skip.
+        // Destroyed sources leave the list and the event map.
         int recycled = 0;
-        foreach( var kv in m_sources ) {
+        foreach( var kv in m_sources.ToArray() ) {
             if( kv != null ) {
                 if( !kv.isPlaying ) {
                     recycled++;
                     GameObject.Destroy( kv );
+                    m_sources.Remove( kv );
+                    m_mappedEvents.Remove( kv );
                 }
             }
         }

@@ -163,8 +163,9 @@ public class UnitySoundEvent : ISoundEvent
 
     private void SetupSource( string clip, bool loop )
     {
-        // Each clip takes a source from the channel, so intro, main and outro may use different
-        // sources.
+        // Each clip takes a source from the channel after handing back the one before, so intro,
+        // main and outro reuse one source unless it was reclaimed in between.
+        m_channel.ReleaseSource( m_source );
         m_source = m_channel.GetSource( this );
         m_source.clip = m_imp.GetClip( clip );
         m_source.loop = loop;
