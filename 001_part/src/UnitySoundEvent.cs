@@ -22,7 +22,7 @@ public class UnitySoundEventConfig
     public bool IsSequence
     {
         // Play checks InClip itself rather than this property.
-        get { return ( this.InClip != string.Empty || this.OutClip != string.Empty ); }
+        get { return ( !string.IsNullOrEmpty( this.InClip ) || !string.IsNullOrEmpty( this.OutClip ) ); }
     }
 
     /// <summary>
