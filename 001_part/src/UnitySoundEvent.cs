@@ -22,7 +22,7 @@ public class UnitySoundEventConfig
     public bool IsSequence
     {
         // Play checks InClip itself rather than this property.
-        get { return ( this.InClip != string.Empty || this.OutClip != string.Empty ); }
+        get { return ( !string.IsNullOrEmpty( this.InClip ) || !string.IsNullOrEmpty( this.OutClip ) ); }
     }
 
     /// <summary>
@@ -163,8 +163,9 @@ public class UnitySoundEvent : ISoundEvent
 
     private void SetupSource( string clip, bool loop )
     {
-        // Each clip takes a source from the channel, so intro, main and outro may use different
-        // sources.
+        // Each clip takes a source from the channel after handing back the one before, so intro,
+        // main and outro reuse one source unless it was reclaimed in between.
+        m_channel.ReleaseSource( m_source );
         m_source = m_channel.GetSource( this );
         m_source.clip = m_imp.GetClip( clip );
         m_source.loop = loop;
@@ -214,6 +215,9 @@ public class UnitySoundEvent : ISoundEvent
     {
         m_source.Stop();
         m_source = null;
+        if( m_watchEnd != null ) {
+            m_watchEnd.CommandState = CoroutineCommandState.Cancel;
+        }
     }
     
     /// <summary>
@@ -263,7 +267,7 @@ public class UnitySoundEvent : ISoundEvent
         if( IsPlaying ) {
             switch( effect ) {
                 case SoundEffect.FadeIn:
-                    m_imp.FadeIn( this, m_source, 2.0f, Stop );
+                    m_imp.FadeIn( this, m_source, 2.0f, null );
                     break;
 
                 case SoundEffect.FadeOut:
