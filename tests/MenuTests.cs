@@ -136,6 +136,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void ASecondCrossPromotionObjectRemovesItself()
 	{
+		// As at a start: no copy yet (another test's scene may hold one)
+		typeof(QUAVIREXCrossPromo).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		var first = Root("MenuTestsPromo1");
 		Set(first.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
 		Frames(1);
