@@ -112,10 +112,11 @@ public class UnitySoundChannel
 
     internal AudioSource GetSource( UnitySoundEvent soundEvent )
     {
-        // Popped sources that are still playing are dropped from the stack but stay in m_sources.
+        // Popped sources that are still playing are dropped from the stack but stay in m_sources;
+        // sources reclaimed meanwhile are no longer in m_sources and are dropped too.
         while( m_sourcesUnused.Count > 0 ) {
             var source = m_sourcesUnused.Pop( );
-            if( !source.isPlaying ) {
+            if( m_sources.Contains( source ) && !source.isPlaying ) {
                 // A fade may have left the reused source at another volume.
                 source.volume = m_internalVolume;
                 MapEvent( source, soundEvent );
@@ -135,11 +136,11 @@ public class UnitySoundChannel
     }
 
     /// <summary>
-    /// Returns an event's source to the unused stack; a source reclaimed meanwhile is left out.
+    /// Returns an event's source to the unused stack.
     /// </summary>
     internal void ReleaseSource( AudioSource source )
     {
-        if( m_sources.Contains( source ) ) {
+        if( source != null ) {
             m_sourcesUnused.Push( source );
         }
     }
