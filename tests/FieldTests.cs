@@ -19,42 +19,35 @@ public class FieldTests : IDisposable
 	public FieldTests()
 	{
 		FieldAnalyser.Mode = TakeItEasyMode.Normal;
-		m_root.AddComponent<UIDragSystem>().UnboundTileContainer = Child(m_root, "Unbound").transform;
-		m_tile = Child(m_root, "Tile");
+		m_root.AddComponent<UIDragSystem>().UnboundTileContainer = Script.Child(m_root, "Unbound").transform;
+		m_tile = Script.Child(m_root, "Tile");
 		var tile = m_tile.AddComponent<HexTile>();
 		m_tile.AddComponent<UIDragItem>();
 		foreach (var f in typeof(HexTile).GetFields(Flags).Where(f => f.IsDefined(typeof(SerializeField), false) && typeof(Component).IsAssignableFrom(f.FieldType)))
-			f.SetValue(tile, f.FieldType == typeof(Transform) ? Child(m_tile, f.Name).transform : Child(m_tile, f.Name).AddComponent(f.FieldType));
+			f.SetValue(tile, f.FieldType == typeof(Transform) ? Script.Child(m_tile, f.Name).transform : Script.Child(m_tile, f.Name).AddComponent(f.FieldType));
 
-		var fieldObject = Child(m_root, "Field");
+		var fieldObject = Script.Child(m_root, "Field");
 		fieldObject.SetActive(false);
 		m_field = fieldObject.AddComponent<HexFieldComponent>();
-		var cells = Child(fieldObject, "Cells");
-		typeof(HexFieldComponent).GetField("m_cellRoot", Flags).SetValue(m_field, cells.transform);
+		var cells = Script.Child(fieldObject, "Cells");
+		Script.Set(m_field, "m_cellRoot", cells.transform);
 		foreach (var line in TieConstants.TieFieldConfig.Split('\n'))
 		{
 			var qr = line.Split(';').Select(int.Parse).ToArray();
-			Cell(Child(cells, "Cell"), qr[0], qr[1]);
+			Cell(Script.Child(cells, "Cell"), qr[0], qr[1]);
 		}
 		fieldObject.SetActive(true);
 
-		var feedCell = Cell(Child(m_root, "Feed"), -1, -1);
+		var feedCell = Cell(Script.Child(m_root, "Feed"), -1, -1);
 		m_feed = feedCell.gameObject.AddComponent<TileFeed>();
-		typeof(TileFeed).GetField("m_cell", Flags).SetValue(m_feed, feedCell);
-		typeof(TileFeed).GetField("m_tileBlueprint", Flags).SetValue(m_feed, m_tile);
+		Script.Set(m_feed, "m_cell", feedCell);
+		Script.Set(m_feed, "m_tileBlueprint", m_tile);
 	}
 
 	public void Dispose()
 	{
 		FieldAnalyser.Mode = m_mode;
 		UnityEngine.Object.DestroyImmediate(m_root);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	static HexCell Cell(GameObject go, int q, int r)
@@ -90,9 +83,9 @@ public class FieldTests : IDisposable
 	[Fact]
 	public void RespawnedCellsAloneMakeTheField()
 	{
-		var blueprint = Child(m_root, "CellBlueprint");
+		var blueprint = Script.Child(m_root, "CellBlueprint");
 		Cell(blueprint, 0, 0);
-		typeof(HexFieldComponent).GetField("m_cellBluePrint", Flags).SetValue(m_field, blueprint);
+		Script.Set(m_field, "m_cellBluePrint", blueprint);
 
 		// The 19 cells of the constructor are under the root: they go, the 19 spawned ones make the field
 		m_field.SpawnCells();

@@ -20,7 +20,7 @@ public class MenuTests : IDisposable
 
 	public MenuTests()
 	{
-		System.Environment.SetEnvironmentVariable("TIE_RESOURCES", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"));
+		Script.UseResourcesBesideTests();
 	}
 
 	public void Dispose()
@@ -28,11 +28,6 @@ public class MenuTests : IDisposable
 		foreach (var go in m_roots) UnityEngine.Object.DestroyImmediate(go);
 		// A fresh menu manager for the next test: the destroyed one compares equal to null
 		UnityEngine.Object.DestroyImmediate(NestedMenuManager.Root.gameObject);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, Flags).SetValue(target, value);
 	}
 
 	static void Frames(int n)
@@ -47,19 +42,12 @@ public class MenuTests : IDisposable
 		return go;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	/// <summary>A menu object; with an animator whose clips last one second.</summary>
 	static NestedMenu Menu(GameObject go, bool animated = false, bool alwaysActive = false)
 	{
 		var menu = go.AddComponent<NestedMenu>();
-		if (animated) Set(menu, "m_anim", go.AddComponent<Animator>());
-		Set(menu, "m_alwaysActive", alwaysActive);
+		if (animated) Script.Set(menu, "m_anim", go.AddComponent<Animator>());
+		Script.Set(menu, "m_alwaysActive", alwaysActive);
 		return menu;
 	}
 
@@ -68,7 +56,7 @@ public class MenuTests : IDisposable
 	{
 		var menu = Root("MenuTestsShown");
 		Menu(menu);
-		var content = Child(menu, "Content").AddComponent<Recorder>();
+		var content = Script.Child(menu, "Content").AddComponent<Recorder>();
 		Frames(1);
 		NestedMenuManager.Root.EnqueueMenuSwitch("MenuTestsShown", true);
 		Frames(10);
@@ -113,20 +101,20 @@ public class MenuTests : IDisposable
 		var ui = Root("MenuTestsUI");
 		ui.transform.position = new Vector3(100f, 50f, 0f);
 		ui.transform.localScale = new Vector3(2f, 2f, 2f);
-		var page = Child(ui, "Page");
+		var page = Script.Child(ui, "Page");
 		page.transform.localPosition = new Vector3(10f, 0f, 0f);
-		var select = Child(ui, "Select").AddComponent<PuzzleSelect>();
-		Set(select, "m_pageAnimRoot", page);
-		Set(select, "m_animTime", 0.2f);
-		Set(select, "m_pages", 2);
-		Set(select, "m_descLocal", new[] { "LEVEL_DESC_1", "LEVEL_DESC_2" });
+		var select = Script.Child(ui, "Select").AddComponent<PuzzleSelect>();
+		Script.Set(select, "m_pageAnimRoot", page);
+		Script.Set(select, "m_animTime", 0.2f);
+		Script.Set(select, "m_pages", 2);
+		Script.Set(select, "m_descLocal", new[] { "LEVEL_DESC_1", "LEVEL_DESC_2" });
 		foreach (var name in new[] { "m_nextButtonBlocker", "m_nextButtonOverlay", "m_lastButtonBlocker" })
-			Set(select, name, Child(ui, name));
+			Script.Set(select, name, Script.Child(ui, name));
 		foreach (var name in new[] { "m_name", "m_desc", "m_nextLevelRequirement", "m_puzzlesSolvedLabel" })
-			Set(select, name, Child(ui, name).AddComponent<UILabel>());
+			Script.Set(select, name, Script.Child(ui, name).AddComponent<UILabel>());
 		Frames(1);
 		// Back from the second page to the first, which is always open
-		Set(select, "m_activePage", 2);
+		Script.Set(select, "m_activePage", 2);
 		select.SendMessage("LastPage");
 		Frames(30);
 		Assert.Equal(1, (int)typeof(PuzzleSelect).GetField("m_activePage", Flags).GetValue(select));
@@ -139,11 +127,11 @@ public class MenuTests : IDisposable
 		// As at a start: no copy yet (another test's scene may hold one)
 		typeof(QUAVIREXCrossPromo).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		var first = Root("MenuTestsPromo1");
-		Set(first.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
+		Script.Set(first.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
 		Frames(1);
 		// The scene loaded again brings its own copy
 		var second = Root("MenuTestsPromo2");
-		Set(second.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
+		Script.Set(second.AddComponent<QUAVIREXCrossPromo>(), "m_appId", "tie");
 		Frames(2);
 		Assert.NotNull(first.GetComponent<QUAVIREXCrossPromo>());
 		Assert.Null(second.GetComponent<QUAVIREXCrossPromo>());
@@ -155,7 +143,7 @@ public class MenuTests : IDisposable
 		var go = Root("MenuTestsLogger");
 		go.SetActive(false);
 		var logger = go.AddComponent<RuntimeLogger>();
-		Set(logger, "m_messages", new Queue<string>());
+		Script.Set(logger, "m_messages", new Queue<string>());
 		var onGui = typeof(RuntimeLogger).GetMethod("OnGUI", Flags);
 		Assert.False(logger.QueryButton("Next"));
 		// Unity runs OnGUI once per event: the click's pass, then the repaint

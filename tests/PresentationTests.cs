@@ -9,8 +9,7 @@ public class PresentationTests
 {
 	public PresentationTests()
 	{
-		// The runner may shadow-copy UnityEngine.dll away from the Resources folder beside the tests
-		System.Environment.SetEnvironmentVariable("TIE_RESOURCES", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Resources"));
+		Script.UseResourcesBesideTests();
 	}
 
 	[Fact]

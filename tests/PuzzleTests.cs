@@ -12,8 +12,7 @@ public class PuzzleTests
 	static readonly string[] Start = { "wait 6", "send " + Script.Container + "/helpDisplay Hide", "wait 3" };
 	static readonly string[] Next = { "send " + Score + " Next", "wait 8", "send " + Script.Container + "/helpDisplay Hide", "wait 3" };
 
-	// In-process the engine's Resources folder is named by the setting (the test assembly may run from a shadow copy)
-	static PuzzleTests() { Environment.SetEnvironmentVariable("TIE_RESOURCES", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")); }
+	static PuzzleTests() { Script.UseResourcesBesideTests(); }
 
 	[Fact]
 	public void PuzzleFileGivesItsGoalsAndFixedTiles()

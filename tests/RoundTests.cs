@@ -8,13 +8,7 @@ using Xunit;
 /// <summary>Rounds: the puzzle loader's tiles, the round set's tile types, the score panel's next step, the timed placement.</summary>
 public class RoundTests
 {
-	// In-process the engine's Resources folder is named by the setting (the test assembly may run from a shadow copy)
-	static RoundTests() { Environment.SetEnvironmentVariable("TIE_RESOURCES", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources")); }
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
+	static RoundTests() { Script.UseResourcesBesideTests(); }
 
 	[Fact]
 	public void PuzzleLoaderTestsAPlacedPuzzleAndDrawsNoListedTileAgain()
@@ -57,12 +51,12 @@ public class RoundTests
 			panel.SetActive(false);
 			var starter = start.AddComponent<TakeItEasyStart>();
 			// The match is over: the replay plays the fields' outro (the start object is not running here)
-			Set(starter, "m_matchEnd", true);
+			Script.Set(starter, "m_matchEnd", true);
 			var score = panel.AddComponent<ScoreDisplay>();
-			Set(score, "m_start", starter);
+			Script.Set(score, "m_start", starter);
 			var overlay = new GameObject("overlay");
 			overlay.transform.parent = panel.transform;
-			Set(score, "m_nextRoundActivatorOverlay", overlay);
+			Script.Set(score, "m_nextRoundActivatorOverlay", overlay);
 			FieldAnalyser.Mode = TakeItEasyMode.Normal;
 
 			typeof(ScoreDisplay).GetMethod("Next", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(score, null);

@@ -7,7 +7,6 @@ using Xunit;
 /// <summary>Sound events, channels and effects, in-process on a sound implementation of their own.</summary>
 public class SoundTests : IDisposable
 {
-	const BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic;
 	static readonly FieldInfo Instance = typeof(UnitySoundImpl).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic);
 	static readonly FieldInfo Impl = typeof(SoundManager).GetField("s_impl", BindingFlags.Static | BindingFlags.NonPublic);
 
@@ -17,13 +16,12 @@ public class SoundTests : IDisposable
 
 	public SoundTests()
 	{
-		// The runner may shadow-copy UnityEngine.dll away from the Resources folder beside the tests
-		Environment.SetEnvironmentVariable("TIE_RESOURCES", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"));
+		Script.UseResourcesBesideTests();
 		m_root = new GameObject("SoundTests");
 		m_root.SetActive(false);
 		m_sound = m_root.AddComponent<UnitySoundImpl>();
-		typeof(UnitySoundImpl).GetField("m_configPath", Flags).SetValue(m_sound, "SoundConfig");
-		typeof(UnitySoundImpl).GetField("m_clips", Flags).SetValue(m_sound, new[] {
+		Script.Set(m_sound, "m_configPath", "SoundConfig");
+		Script.Set(m_sound, "m_clips", new[] {
 			new AudioClip("musicclassic", 1f), new AudioClip("intro", 1f), new AudioClip("a", 1f), new AudioClip("b", 1f) });
 		Instance.SetValue(null, null);
 		m_root.SetActive(true);
