@@ -893,12 +893,12 @@ public class AchievementManager  {
         return s_achievementGalvelioAndroidGoogle[achievement];
 	}
 
-    public static string GetScoreTableId(int achievement)
+    public static string GetScoreTableId(int scoreTable)
     {
         // Leaderboard IDs also come only from the GALVELIO Android Google table. The index is the
         // ScoreTable value passed through ReportHighScore, so that enum's values have to stay
         // within 0..6 to match this array of 7.
-        return s_leaderboardGalvelioAndroidGoogle[achievement];
+        return s_leaderboardGalvelioAndroidGoogle[scoreTable];
     }
 	
 	void ReportAchievement(int achievement)

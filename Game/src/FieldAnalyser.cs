@@ -177,10 +177,10 @@ public class FieldAnalyser
 							tempTiles.Add(curTile);
 							if(CheckTile(curTile,curAxial,ref curValue)){
 								if(Mode == TakeItEasyMode.Versus){
-									int isThis = curTile.DropTick;
+									int dropTick = curTile.DropTick;
 									// Drop tick 1 counts as a coin for the line owner; even ticks
 									// go to the second player, other odd ticks to the first.
-									int valueType = isThis == 1 ? 0 : isThis%2 == 0 ? 2 : 1; 
+									int valueType = dropTick == 1 ? 0 : dropTick%2 == 0 ? 2 : 1; 
 									if(valueType != 0){
 										if(valueType == 2) curScore[1]++;
 										else curScore[0]++;
@@ -197,8 +197,8 @@ public class FieldAnalyser
 
 									// The latest tile dropped on a line decides its owner when
 									// mode 2 counts tie.
-									if(isThis > lastDropTick){
-										lastDropTick = isThis;
+									if(dropTick > lastDropTick){
+										lastDropTick = dropTick;
 										curLastPlayerIsMine = valueType == 2;
 									}
 								}else {

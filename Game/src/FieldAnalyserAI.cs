@@ -70,8 +70,8 @@ public class FieldAnalyserAI
 							tempTiles.Add(curTile);
 							if(m_analyser.CheckTile(curTile,curAxial,ref curValue)){
 								if(FieldAnalyser.Mode == TakeItEasyMode.Versus){
-									int isThis = curTile.DropTick;
-									int valueType = isThis == 1 ? 0 : isThis%2 == 0 ? 2 : 1; 
+									int dropTick = curTile.DropTick;
+									int valueType = dropTick == 1 ? 0 : dropTick%2 == 0 ? 2 : 1; 
 									if(valueType != 0){
 										if(valueType == 2) curScore[1]++;
 										else curScore[0]++;
@@ -86,8 +86,8 @@ public class FieldAnalyserAI
 										}
 									}
 
-									if(isThis > lastDropTick){
-										lastDropTick = isThis;
+									if(dropTick > lastDropTick){
+										lastDropTick = dropTick;
 										curLastPlayerIsMine = valueType == 2;
 									}
 								}else {

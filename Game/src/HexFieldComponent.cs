@@ -224,8 +224,8 @@ public class HexFieldComponent : MonoBehaviour
 			}
 		}
 
-		FieldAnalyserAI field	= new FieldAnalyserAI(m_field, 1, analyser );
-		HexCell dstCell			= field.AnalysePositions( tile );
+		FieldAnalyserAI aiAnalyser	= new FieldAnalyserAI(m_field, 1, analyser );
+		HexCell dstCell			= aiAnalyser.AnalysePositions( tile );
 
 		dstCell.TryBind( tile );
 	}

@@ -104,11 +104,11 @@ public class MultiplayerSetup : MonoBehaviour {
 	    if (status == PopUpStatus.Negative)
 	        return;
 	    
-		// The meaning of modifier depends on the mode: turn time for Vertical and Progress,
+		// The meaning of modifier depends on the mode: turn time for Normal and Progress,
 		// difficulty index for Puzzle.
 		int modifier = 0;
-		int numPlayers = PlayerCount;
-		int playerCount = numPlayers;
+		int fieldCount = PlayerCount;
+		int playerCount = fieldCount;
 		
 		if(Mode == TakeItEasyMode.Normal || Mode == TakeItEasyMode.Progress)
 		{
@@ -121,12 +121,12 @@ public class MultiplayerSetup : MonoBehaviour {
 		else if(Mode == TakeItEasyMode.Versus)
 		{
 			modifier = 0;
-			// Versus passes one as numPlayers but two as playerCount.
-			numPlayers = 1;
+			// Versus passes one as fieldCount but two as playerCount.
+			fieldCount = 1;
 			playerCount = 2;
 		}
 		
-		m_start.StartLocalMultiplayer(Mode, numPlayers, playerCount, Rounds, modifier);
+		m_start.StartLocalMultiplayer(Mode, fieldCount, playerCount, Rounds, modifier);
 	}
 	
 	private void PlayOnline()

@@ -520,7 +520,7 @@ public class PuzzleLoader
         bool hasLineId = false;
         bool hasValue = false;
         
-        int score_score = 0;
+        int score = 0;
         int count = 0;
         int lineId = 0;
         int value = 0;
@@ -531,14 +531,14 @@ public class PuzzleLoader
             switch (xr.Name.ToLower())
             {
                 case "scoregoal":
-                    score_score = 0;
+                    score = 0;
                     // score must be the first attribute; a score given after another attribute is
                     // reported as missing.
-                    if (xr.MoveToFirstAttribute() && xr.Name.ToLower() == "score" && int.TryParse(xr.Value, out score_score))
+                    if (xr.MoveToFirstAttribute() && xr.Name.ToLower() == "score" && int.TryParse(xr.Value, out score))
                     {
                         if (constructor != null)
                         {
-                            constructor.AddGoal(new ScoreGoal(score_score));
+                            constructor.AddGoal(new ScoreGoal(score));
                         }
                     }
                     else

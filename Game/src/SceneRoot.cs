@@ -33,8 +33,8 @@ public class SceneRoot : MonoBehaviour {
 	/// </summary>
 	public void RegisterService<T> (object Obj) where T:ILogic {
 		System.Type key = typeof(T);
-		ILogic test = null;
-		if (m_services.TryGetValue (key, out test) && test != null) {
+		ILogic existing = null;
+		if (m_services.TryGetValue (key, out existing) && existing != null) {
 			throw new System.Exception("Type " + key.ToString() + " already registerd");
 		}
 		m_services[key] = (ILogic)Obj;
@@ -45,9 +45,9 @@ public class SceneRoot : MonoBehaviour {
 	/// </summary>
 	public T GetService<T>() {
 		System.Type key = typeof(T);
-		ILogic test = null;
-		if (m_services.TryGetValue (key, out test) && test != null) {
-			return (T)(object)test;
+		ILogic service = null;
+		if (m_services.TryGetValue (key, out service) && service != null) {
+			return (T)(object)service;
 		}
 		throw new System.Exception("No service registerd for type " + key.ToString());
 	}

@@ -57,8 +57,8 @@ public class TieMultiplayerTest : MonoBehaviour
         }
     }
 
-    void MultiplayerServiceProvider_MessageRecived(byte[] obj)
+    void MultiplayerServiceProvider_MessageRecived(byte[] data)
     {
-        m_lastMassage = BitConverter.ToString(obj);
+        m_lastMassage = BitConverter.ToString(data);
     }
 }

@@ -119,8 +119,7 @@ public class TieRoundSet
 		// If the feed already holds the target size or more, this is zero or negative and nothing
 		// is added.
 		int diffCount = targetSize - set.m_feed.Count;
-		// Despite its name, this is true when the feed already had tiles before filling.
-		bool didNotStart = set.m_feed.Count > 0;
+		bool hadTiles = set.m_feed.Count > 0;
 		
 		// The seed comes from Unity's random state, so each fill gives a different order.
 		var rand = new System.Random(UnityEngine.Random.Range(Int32.MinValue, Int32.MaxValue));
@@ -147,7 +146,7 @@ public class TieRoundSet
 		
 		// A feed that started empty is already in random order. Only a mixed feed is shuffled
 		// again, so that pre-set tiles do not always come first.
-		if (didNotStart)
+		if (hadTiles)
 		{
 			Shuffle(set.m_feed, rand);
 		}

@@ -59,14 +59,14 @@ public class TieTileSet : IRoundStartState, ITileFeed
     {
         // Seeding from Unity's generator makes the shuffle follow UnityEngine.Random's state.
         System.Random rg = new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
-        TieTile[] tmp = new TieTile[s_tiles.Length];
-        DotNetExtension.ArrayCopy(s_tiles, 0, tmp, 0, s_tiles.Length);
-        GameHelper.Shuffle(ref tmp, rg);
+        TieTile[] shuffled = new TieTile[s_tiles.Length];
+        DotNetExtension.ArrayCopy(s_tiles, 0, shuffled, 0, s_tiles.Length);
+        GameHelper.Shuffle(ref shuffled, rg);
         m_set = new Stack<TieTile>(SetSize);
-        int count = (tmp.Length < SetSize ? tmp.Length : SetSize);
+        int count = (shuffled.Length < SetSize ? shuffled.Length : SetSize);
         for (int i = 0; i < count; i++)
         {
-            m_set.Push(tmp[i]);
+            m_set.Push(shuffled[i]);
         }
     }
     public TieTileSet(TieTileSet set)

@@ -74,15 +74,15 @@ public class TileFeed : MonoBehaviour
 
 		public void WriteToContainerState(TieContainerState state)
 		{
-			var l = new List<TieTile>();
+			var feed = new List<TieTile>();
 			// Saves only the tiles from the current position on, including the one now on offer,
 			// so a restore spawns it again.
 			for (int i = m_pos; i < m_tiles.Count; ++i)
 			{
-				l.Add(m_tiles[i]);
+				feed.Add(m_tiles[i]);
 			}
 
-			state.Feed = l;
+			state.Feed = feed;
 		}
 	}
 

@@ -187,8 +187,8 @@ public class UIDragSystem : MonoBehaviour
             foreach( var item in comps ) {
                 if( item.AllowDrag ) {
                     UIDropSlot droppable = null;
-                    var comps2 = ProbeCompScreen<UIDropSlot>( touch.pos, cam, dragOffset );
-                    foreach( var slot in comps2 ) {
+                    var slots = ProbeCompScreen<UIDropSlot>( touch.pos, cam, dragOffset );
+                    foreach( var slot in slots ) {
                         if( slot.AllowDrop ) {
                             droppable = slot;
                             break;

@@ -193,19 +193,19 @@ public class UnitySoundChannel
 
     public void DebugChannel()
     {
-        foreach( var kv in m_sources ) {
-            if( kv != null && kv.clip != null ) {
+        foreach( var source in m_sources ) {
+            if( source != null && source.clip != null ) {
                 var evt = "no mapped event";
-                UnitySoundEvent of;
-                if( m_mappedEvents.TryGetValue( kv, out of )
-                    && of != null ) {
-                    evt = "Event :" + of.Name;
+                UnitySoundEvent mappedEvent;
+                if( m_mappedEvents.TryGetValue( source, out mappedEvent )
+                    && mappedEvent != null ) {
+                    evt = "Event :" + mappedEvent.Name;
                 }
 
                 GUILayout.Label(
-                    kv.clip.name + ": playing:"
-                    + kv.isPlaying + ", time:" + kv.time
-                    + ", volume:" + kv.volume + ", "
+                    source.clip.name + ": playing:"
+                    + source.isPlaying + ", time:" + source.time
+                    + ", volume:" + source.volume + ", "
                     + evt );
             }
         }
@@ -218,13 +218,13 @@ public class UnitySoundChannel
     {
         // Destroyed sources leave the list and the event map.
         int recycled = 0;
-        foreach( var kv in m_sources.ToArray() ) {
-            if( kv != null ) {
-                if( !kv.isPlaying ) {
+        foreach( var source in m_sources.ToArray() ) {
+            if( source != null ) {
+                if( !source.isPlaying ) {
                     recycled++;
-                    GameObject.Destroy( kv );
-                    m_sources.Remove( kv );
-                    m_mappedEvents.Remove( kv );
+                    GameObject.Destroy( source );
+                    m_sources.Remove( source );
+                    m_mappedEvents.Remove( source );
                 }
             }
         }

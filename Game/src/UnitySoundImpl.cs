@@ -228,9 +228,9 @@ public class UnitySoundImpl : MonoBehaviour, ISoundImplementation {
         }
         else if( PlayerPrefs.HasKey(PlayerPrefsVolumePrefix + channelName))
         {
-            float val = PlayerPrefs.GetFloat(PlayerPrefsVolumePrefix + channelName);
-            m_channelVolume[channelName] = val;
-            return val;
+            float volume = PlayerPrefs.GetFloat(PlayerPrefsVolumePrefix + channelName);
+            m_channelVolume[channelName] = volume;
+            return volume;
         }
         else
         {
