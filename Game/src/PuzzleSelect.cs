@@ -137,7 +137,7 @@ public class PuzzleSelect : MonoBehaviour {
 		m_puzzlesSolvedLabel.text = Services.Localization.Translate("TEXT_PuzzlesSolved", numSolved);
 		// Eight solved puzzles per page unlock the next one; on page 2 with 12 solved this shows
 		// 4.
-		m_nextLevelRequirement.text = Services.Localization.Translate("TEXT_SolveNPuzzlesToNextLevel", 8f*page - numSolved);
+		m_nextLevelRequirement.text = Services.Localization.Translate("TEXT_SolveNPuzzlesToNextLevel", Savegame.PuzzlesNeededPerPage*page - numSolved);
 		
 		m_activePage = page;
 	}

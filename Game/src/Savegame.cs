@@ -133,10 +133,10 @@ public class Savegame : MonoBehaviour
 	/// lengthen it past 51.
 	/// </summary>
 	[ProtoMember(3, OverwriteList=true), DataMember(Name = "3")]
-    public int[] m_progressiveScores = new int[50+1];
+    public int[] m_progressiveScores = new int[StageCount+1];
 	
 	[ProtoMember(4, OverwriteList=true), DataMember(Name = "4")]
-	public int[] m_progressiveScoresMaximum = new int[50+1];
+	public int[] m_progressiveScoresMaximum = new int[StageCount+1];
 	
 	[ProtoMember(5), DataMember(Name = "5")]
 	public StringStorrage AlreadyDisplayedHelptextsInventar = new StringStorrage();
@@ -150,8 +150,8 @@ public class Savegame : MonoBehaviour
 		this.AchievementTracker = new Tracker();
 		this.PuzzleInventar = new IdStorrage();
 		this.AlreadyDisplayedHelptextsInventar = new StringStorrage();
-        this.m_progressiveScores = new int[50+1];
-        this.m_progressiveScoresMaximum = new int[50+1];
+        this.m_progressiveScores = new int[StageCount+1];
+        this.m_progressiveScoresMaximum = new int[StageCount+1];
 	}
 	
 	/// <summary>
@@ -235,7 +235,7 @@ public class Savegame : MonoBehaviour
 		// Set after Reset so the stage track ends at 1, not its reset value.
 		ProgressiveStage=1;
 		// Stage maximums are kept; only current scores restart.
-		m_progressiveScores = new int[50+1];
+		m_progressiveScores = new int[StageCount+1];
 		ProgressiveScoreOverall = 0;
 		Save();
 	}

@@ -171,7 +171,7 @@ public class TakeItEasyStart : MonoBehaviour
         // offers a reset first.
         int startStage = Services.Savegame.ProgressiveStage;
 
-        if (startStage >= 50)
+        if (startStage >= Savegame.StageCount)
         {
             GenericPopUp.Show(
                  "WARNING_ProgressiveFinishedLabel",
@@ -182,7 +182,7 @@ public class TakeItEasyStart : MonoBehaviour
         }
         else
         {
-            StartLocal(TakeItEasyMode.Progress, 50 - startStage, startStage);
+            StartLocal(TakeItEasyMode.Progress, Savegame.StageCount - startStage, startStage);
         }
     }
 
@@ -193,7 +193,7 @@ public class TakeItEasyStart : MonoBehaviour
             Services.Savegame.ResetProgressMode();
 
             int startStage = Services.Savegame.ProgressiveStage;
-            StartLocal(TakeItEasyMode.Progress, 50 - startStage, startStage);
+            StartLocal(TakeItEasyMode.Progress, Savegame.StageCount - startStage, startStage);
         }
     }
 
@@ -847,7 +847,7 @@ public class TakeItEasyStart : MonoBehaviour
                     set.Feed.Add(new TieTile(TieTileType.Joker, 0, 0, 0));
                 }
 
-                TieRoundSet.FillFeed(set, 19);
+                TieRoundSet.FillFeed(set, TieRoundSet.FeedNormalSize);
                 set.Option = option.ToString();
                 set.Mode = TakeItEasyMode.Normal;
                 set.TimeLimit = option;
@@ -855,7 +855,7 @@ public class TakeItEasyStart : MonoBehaviour
 
             case TakeItEasyMode.Versus:
                 set = new TieRoundSet();
-                TieRoundSet.FillFeed(set, 19);
+                TieRoundSet.FillFeed(set, TieRoundSet.FeedNormalSize);
 
                 TieTile pick = new TieTile(TieTileType.Joker, 0, 0, 0);
                 TieTile place = new TieTile(TieTileType.Joker, 0, 0, 0);

@@ -53,7 +53,7 @@ public class TieContainerDummyAutofill : MonoBehaviour
     {
         m_roundSet = new TieRoundSet();
         // Fills the round with 19 tiles for this demo board.
-        TieRoundSet.FillFeed(m_roundSet, 19);
+        TieRoundSet.FillFeed(m_roundSet, TieRoundSet.FeedNormalSize);
 
         m_feed.EnablePickup = false;
         m_analyzer.Setup(1, false);
