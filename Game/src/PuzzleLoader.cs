@@ -558,7 +558,7 @@ public class PuzzleLoader
                                 case "axial":
                                     // The axial name is upper-cased and must match a HexAxial
                                     // name, otherwise Enum.Parse throws.
-                                    axial = (HexAxial)(int)Enum.Parse(typeof(HexAxial), xr.Value.ToUpper());
+                                    axial = (HexAxial)Enum.Parse(typeof(HexAxial), xr.Value.ToUpper());
                                     hasAxial = true;
                                     break;
                                 case "count":
@@ -587,7 +587,7 @@ public class PuzzleLoader
                             switch (xr.Name.ToLower())
                             {
                                 case "axial":
-                                    axial = (HexAxial)(int)Enum.Parse(typeof(HexAxial), xr.Value.ToUpper());
+                                    axial = (HexAxial)Enum.Parse(typeof(HexAxial), xr.Value.ToUpper());
                                     hasAxial = true;
                                     break;
                                 case "lineid":

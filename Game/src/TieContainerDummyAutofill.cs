@@ -27,7 +27,7 @@ public class TieContainerDummyAutofill : MonoBehaviour
     /// <summary>
     /// Each read draws a new random delay between the minimum and maximum.
     /// </summary>
-    private float m_secondsBetweenTiles { get { float timeBetweenTiles = Random.RandomRange(m_secondsBetweenTilesMin, m_secondsBetweenTilesMax); return timeBetweenTiles; } }
+    private float m_secondsBetweenTiles { get { return Random.RandomRange(m_secondsBetweenTilesMin, m_secondsBetweenTilesMax); } }
 
     TieRoundSet m_roundSet;
     bool animOut;

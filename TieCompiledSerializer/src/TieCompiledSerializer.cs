@@ -438,7 +438,6 @@ public sealed class TieCompiledSerializer : TypeModel
                     if (num2 != 0)
                         val4.CopyTo(val5, 0);
                     list.CopyTo(val5, num2);
-                    val5 = val5;
                     var val3 = val5;
                     if (val3 != null)
                         obj.PeerMapping = val3;
@@ -499,7 +498,6 @@ public sealed class TieCompiledSerializer : TypeModel
                         if (num2 != 0)
                             val4.CopyTo(val3, 0);
                         list.CopyTo(val3, num2);
-                        val3 = val3;
                         var val6 = val3;
                         if (val6 != null)
                             obj.ColorMapping = val6;
@@ -3094,7 +3092,6 @@ public sealed class TieCompiledSerializer : TypeModel
                     if (num2 != 0)
                         val3.CopyTo(val5, 0);
                     list.CopyTo(val5, num2);
-                    val5 = val5;
                     var val6 = val5;
                     if (val6 != null)
                         obj.m_players = val6;
@@ -3404,7 +3401,6 @@ public sealed class TieCompiledSerializer : TypeModel
                     if (num2 != 0)
                         val3.CopyTo(val5, 0);
                     list.CopyTo(val5, num2);
-                    val5 = val5;
                     var val6 = val5;
                     if (val6 != null)
                         obj.m_roundScore = val6;
@@ -3464,7 +3460,6 @@ public sealed class TieCompiledSerializer : TypeModel
                     if (num2 != 0)
                         val8.CopyTo(val10, 0);
                     list.CopyTo(val10, num2);
-                    val10 = val10;
                     var val6 = val10;
                     if (val6 != null)
                         obj.m_isWinner = val6;
@@ -3535,7 +3530,6 @@ public sealed class TieCompiledSerializer : TypeModel
                         if (num3 != 0)
                             val10.CopyTo(val13, 0);
                         list.CopyTo(val13, num3);
-                        val13 = val13;
                         var val14 = val13;
                         if (val14 != null)
                             obj.m_solved = val14;
