@@ -5,6 +5,5 @@ public enum HexAxial
 {
     I,
     J,
-    K,
-    Q = I, R = J, S = K // the compiled serializer's names
+    K
 }

@@ -212,7 +212,7 @@ public sealed class TieCompiledSerializer : TypeModel
     }
 
     /// <summary>
-    /// Zero ints and Mode None are omitted. On read, those properties keep whatever a newly created
+    /// Zero ints and Mode Normal are omitted. On read, those properties keep whatever a newly created
     /// TieMatchConfig holds, so a round trip returns zero only if that is the starting value.
     /// </summary>
     private static void Write(TieMatchConfig obj, ProtoWriter writer)
@@ -221,19 +221,19 @@ public sealed class TieCompiledSerializer : TypeModel
             TypeModel.ThrowUnexpectedSubtype(typeof(global::TieMatchConfig), obj.GetType());
 
         var val1 = obj.Mode;
-        // Wire numbers for TakeItEasyMode are None 0, Easy 1, Medium 2, Hard 3. Any other value
+        // Wire numbers for TakeItEasyMode are Normal 0, Puzzle 1, Progress 2, Versus 3. Any other value
         // throws rather than writing an unmapped number.
-        if (val1 != TakeItEasyMode.None)
+        if (val1 != TakeItEasyMode.Normal)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             var val = val1;
-            if (val == TakeItEasyMode.None)
+            if (val == TakeItEasyMode.Normal)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == TakeItEasyMode.Easy)
+            else if (val == TakeItEasyMode.Puzzle)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == TakeItEasyMode.Medium)
+            else if (val == TakeItEasyMode.Progress)
                 ProtoWriter.WriteInt32(2, writer);
-            else if (val == TakeItEasyMode.Hard)
+            else if (val == TakeItEasyMode.Versus)
                 ProtoWriter.WriteInt32(3, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -324,17 +324,17 @@ public sealed class TieCompiledSerializer : TypeModel
                         obj = newObj;
                     }
 
-                    // Wire numbers 0 to 3 map back to None, Easy, Medium and Hard. Any other
+                    // Wire numbers 0 to 3 map back to Normal, Puzzle, Progress and Versus. Any other
                     // number throws and fails the whole read.
                     var num2 = reader.ReadInt32();
                     if (num2 == 0)
-                        val = TakeItEasyMode.None;
+                        val = TakeItEasyMode.Normal;
                     else if (num2 == 1)
-                        val = TakeItEasyMode.Easy;
+                        val = TakeItEasyMode.Puzzle;
                     else if (num2 == 2)
-                        val = TakeItEasyMode.Medium;
+                        val = TakeItEasyMode.Progress;
                     else if (num2 == 3)
-                        val = TakeItEasyMode.Hard;
+                        val = TakeItEasyMode.Versus;
                     else reader.ThrowEnumException(typeof(TakeItEasyMode), num2);
 
                     var val2 = val;
@@ -615,8 +615,8 @@ public sealed class TieCompiledSerializer : TypeModel
     }
 
     /// <summary>
-    /// Enum fields are omitted at their first value: Mode None, PlaceMode SoloPlacement, DropMode
-    /// Free. A reader then keeps whatever the fresh TieRoundSet holds for them.
+    /// Enum fields are omitted at their first value: Mode Normal, PlaceMode SoloPlacement, DropMode
+    /// Normal. A reader then keeps whatever the fresh TieRoundSet holds for them.
     /// </summary>
     private static void Write(TieRoundSet obj, ProtoWriter writer)
     {
@@ -624,17 +624,17 @@ public sealed class TieCompiledSerializer : TypeModel
             TypeModel.ThrowUnexpectedSubtype(typeof(global::TieRoundSet), obj.GetType());
 
         var val1 = obj.Mode;
-        if (val1 != TakeItEasyMode.None)
+        if (val1 != TakeItEasyMode.Normal)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             var val = val1;
-            if (val == TakeItEasyMode.None)
+            if (val == TakeItEasyMode.Normal)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == TakeItEasyMode.Easy)
+            else if (val == TakeItEasyMode.Puzzle)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == TakeItEasyMode.Medium)
+            else if (val == TakeItEasyMode.Progress)
                 ProtoWriter.WriteInt32(2, writer);
-            else if (val == TakeItEasyMode.Hard)
+            else if (val == TakeItEasyMode.Versus)
                 ProtoWriter.WriteInt32(3, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -715,14 +715,14 @@ public sealed class TieCompiledSerializer : TypeModel
         }
 
         var val8 = obj.DropMode;
-        // Wire numbers for TieDropMode are Free 0 and Fixed 1. Any other value throws.
-        if (val8 != TieDropMode.Free)
+        // Wire numbers for TieDropMode are Normal 0 and Neighbour 1. Any other value throws.
+        if (val8 != TieDropMode.Normal)
         {
             ProtoWriter.WriteFieldHeader(8, WireType.Variant, writer);
             var val = val8;
-            if (val == TieDropMode.Free)
+            if (val == TieDropMode.Normal)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == TieDropMode.Fixed)
+            else if (val == TieDropMode.Neighbour)
                 ProtoWriter.WriteInt32(1, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -768,13 +768,13 @@ public sealed class TieCompiledSerializer : TypeModel
 
                     var num2 = reader.ReadInt32();
                     if (num2 == 0)
-                        val = TakeItEasyMode.None;
+                        val = TakeItEasyMode.Normal;
                     else if (num2 == 1)
-                        val = TakeItEasyMode.Easy;
+                        val = TakeItEasyMode.Puzzle;
                     else if (num2 == 2)
-                        val = TakeItEasyMode.Medium;
+                        val = TakeItEasyMode.Progress;
                     else if (num2 == 3)
-                        val = TakeItEasyMode.Hard;
+                        val = TakeItEasyMode.Versus;
                     else reader.ThrowEnumException(typeof(TakeItEasyMode), num2);
 
                     var val3 = val;
@@ -922,12 +922,12 @@ public sealed class TieCompiledSerializer : TypeModel
                         obj = newObj;
                     }
 
-                    // Wire numbers 0 and 1 map back to Free and Fixed. Anything else throws.
+                    // Wire numbers 0 and 1 map back to Normal and Neighbour. Anything else throws.
                     var num2 = reader.ReadInt32();
                     if (num2 == 0)
-                        dropMode = TieDropMode.Free;
+                        dropMode = TieDropMode.Normal;
                     else if (num2 == 1)
-                        dropMode = TieDropMode.Fixed;
+                        dropMode = TieDropMode.Neighbour;
                     else reader.ThrowEnumException(typeof(TieDropMode), num2);
 
                     var val17 = dropMode;
@@ -991,7 +991,7 @@ public sealed class TieCompiledSerializer : TypeModel
     }
 
     /// <summary>
-    /// There is no exact-type check here. I, J, K and DropTick of 0 and Type three are not written.
+    /// There is no exact-type check here. I, J, K and DropTick of 0 and Type Tile are not written.
     /// </summary>
     private static void Write(TieTile obj, ProtoWriter writer)
     {
@@ -1017,16 +1017,16 @@ public sealed class TieCompiledSerializer : TypeModel
         }
 
         var val4 = obj.Type;
-        // Wire numbers for TieTileType are three 0, four 1, five 2. Any other value throws.
-        if (val4 != TieTileType.three)
+        // Wire numbers for TieTileType are Tile 0, Joker 1, Blocker 2. Any other value throws.
+        if (val4 != TieTileType.Tile)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
             var val = val4;
-            if (val == TieTileType.three)
+            if (val == TieTileType.Tile)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == TieTileType.four)
+            else if (val == TieTileType.Joker)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == TieTileType.five)
+            else if (val == TieTileType.Blocker)
                 ProtoWriter.WriteInt32(2, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -1069,16 +1069,16 @@ public sealed class TieCompiledSerializer : TypeModel
                     break;
                 case 4:
                 {
-                    // Wire numbers 0, 1 and 2 map back to three, four and five. Anything else
+                    // Wire numbers 0, 1 and 2 map back to Tile, Joker and Blocker. Anything else
                     // throws.
                     int num2 = reader.ReadInt32();
                     TieTileType val2 = default(TieTileType);
                     if (num2 == 0)
-                        val2 = TieTileType.three;
+                        val2 = TieTileType.Tile;
                     else if (num2 == 1)
-                        val2 = TieTileType.four;
+                        val2 = TieTileType.Joker;
                     else if (num2 == 2)
-                        val2 = TieTileType.five;
+                        val2 = TieTileType.Blocker;
                     else reader.ThrowEnumException(typeof(TieTileType), num2);
 
                     var val = val2;
@@ -2523,17 +2523,17 @@ public sealed class TieCompiledSerializer : TypeModel
             TypeModel.ThrowUnexpectedSubtype(typeof(global::SolveAxialCountGoal), obj.GetType());
 
         var val1 = obj.m_axial;
-        // Wire numbers for HexAxial are Q 0, R 1, S 2. Q is the omitted default, and any other
+        // Wire numbers for HexAxial are I 0, J 1, K 2. I is the omitted default, and any other
         // value throws.
-        if (val1 != HexAxial.Q)
+        if (val1 != HexAxial.I)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             var val = val1;
-            if (val == HexAxial.Q)
+            if (val == HexAxial.I)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == HexAxial.R)
+            else if (val == HexAxial.J)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == HexAxial.S)
+            else if (val == HexAxial.K)
                 ProtoWriter.WriteInt32(2, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -2561,15 +2561,15 @@ public sealed class TieCompiledSerializer : TypeModel
                         obj = newObj;
                     }
 
-                    // Wire numbers 0 to 2 map back to Q, R and S. Anything else throws.
+                    // Wire numbers 0 to 2 map back to I, J and K. Anything else throws.
                     var num4 = reader.ReadInt32();
                     HexAxial val6 = default(HexAxial);
                     if (num4 == 0)
-                        val6 = HexAxial.Q;
+                        val6 = HexAxial.I;
                     else if (num4 == 1)
-                        val6 = HexAxial.R;
+                        val6 = HexAxial.J;
                     else if (num4 == 2)
-                        val6 = HexAxial.S;
+                        val6 = HexAxial.K;
                     else reader.ThrowEnumException(typeof(HexAxial), num4);
 
                     var val7 = val6;
@@ -2617,16 +2617,16 @@ public sealed class TieCompiledSerializer : TypeModel
             TypeModel.ThrowUnexpectedSubtype(typeof(global::SolveLineGoal), obj.GetType());
 
         var val1 = obj.m_axial;
-        // Same axial encoding as SolveAxialCountGoal. Q is omitted.
-        if (val1 != HexAxial.Q)
+        // Same axial encoding as SolveAxialCountGoal. I is omitted.
+        if (val1 != HexAxial.I)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             var val = val1;
-            if (val == HexAxial.Q)
+            if (val == HexAxial.I)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == HexAxial.R)
+            else if (val == HexAxial.J)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == HexAxial.S)
+            else if (val == HexAxial.K)
                 ProtoWriter.WriteInt32(2, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -2657,11 +2657,11 @@ public sealed class TieCompiledSerializer : TypeModel
                     var num4 = reader.ReadInt32();
                     HexAxial val6 = default(HexAxial);
                     if (num4 == 0)
-                        val6 = HexAxial.Q;
+                        val6 = HexAxial.I;
                     else if (num4 == 1)
-                        val6 = HexAxial.R;
+                        val6 = HexAxial.J;
                     else if (num4 == 2)
-                        val6 = HexAxial.S;
+                        val6 = HexAxial.K;
                     else reader.ThrowEnumException(typeof(HexAxial), num4);
 
                     var val7 = val6;
@@ -2834,20 +2834,20 @@ public sealed class TieCompiledSerializer : TypeModel
     }
 
     /// <summary>
-    /// Writes the enum as field 1. Unlike the property writes above, the first value (None) is
+    /// Writes the enum as field 1. Unlike the property writes above, the first value (Normal) is
     /// written too. Any unmapped value throws.
     /// </summary>
     private static void Write(TakeItEasyMode val, ProtoWriter writer)
     {
         ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         var val1 = val;
-        if (val1 == TakeItEasyMode.None)
+        if (val1 == TakeItEasyMode.Normal)
             ProtoWriter.WriteInt32(0, writer);
-        else if (val1 == TakeItEasyMode.Easy)
+        else if (val1 == TakeItEasyMode.Puzzle)
             ProtoWriter.WriteInt32(1, writer);
-        else if (val1 == TakeItEasyMode.Medium)
+        else if (val1 == TakeItEasyMode.Progress)
             ProtoWriter.WriteInt32(2, writer);
-        else if (val1 == TakeItEasyMode.Hard)
+        else if (val1 == TakeItEasyMode.Versus)
             ProtoWriter.WriteInt32(3, writer);
         else ProtoWriter.ThrowEnumException(writer, val1);
     }
@@ -2861,13 +2861,13 @@ public sealed class TieCompiledSerializer : TypeModel
         TakeItEasyMode val1 = default(TakeItEasyMode);
         var num = reader.ReadInt32();
         if (num == 0)
-            val1 = TakeItEasyMode.None;
+            val1 = TakeItEasyMode.Normal;
         else if (num == 1)
-            val1 = TakeItEasyMode.Easy;
+            val1 = TakeItEasyMode.Puzzle;
         else if (num == 2)
-            val1 = TakeItEasyMode.Medium;
+            val1 = TakeItEasyMode.Progress;
         else if (num == 3)
-            val1 = TakeItEasyMode.Hard;
+            val1 = TakeItEasyMode.Versus;
         else reader.ThrowEnumException(typeof(TakeItEasyMode), num);
 
         return val1;
@@ -2911,9 +2911,9 @@ public sealed class TieCompiledSerializer : TypeModel
     {
         ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         var val1 = val;
-        if (val1 == TieDropMode.Free)
+        if (val1 == TieDropMode.Normal)
             ProtoWriter.WriteInt32(0, writer);
-        else if (val1 == TieDropMode.Fixed)
+        else if (val1 == TieDropMode.Neighbour)
             ProtoWriter.WriteInt32(1, writer);
         else ProtoWriter.ThrowEnumException(writer, val1);
     }
@@ -2923,9 +2923,9 @@ public sealed class TieCompiledSerializer : TypeModel
         TieDropMode val1 = default(TieDropMode);
         var num = reader.ReadInt32();
         if (num == 0)
-            val1 = TieDropMode.Free;
+            val1 = TieDropMode.Normal;
         else if (num == 1)
-            val1 = TieDropMode.Fixed;
+            val1 = TieDropMode.Neighbour;
         else reader.ThrowEnumException(typeof(TieDropMode), num);
 
         return val1;
@@ -2938,11 +2938,11 @@ public sealed class TieCompiledSerializer : TypeModel
     {
         ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         var val1 = val;
-        if (val1 == TieTileType.three)
+        if (val1 == TieTileType.Tile)
             ProtoWriter.WriteInt32(0, writer);
-        else if (val1 == TieTileType.four)
+        else if (val1 == TieTileType.Joker)
             ProtoWriter.WriteInt32(1, writer);
-        else if (val1 == TieTileType.five)
+        else if (val1 == TieTileType.Blocker)
             ProtoWriter.WriteInt32(2, writer);
         else ProtoWriter.ThrowEnumException(writer, val1);
     }
@@ -2952,19 +2952,19 @@ public sealed class TieCompiledSerializer : TypeModel
         TieTileType val1 = default(TieTileType);
         var num = reader.ReadInt32();
         if (num == 0)
-            val1 = TieTileType.three;
+            val1 = TieTileType.Tile;
         else if (num == 1)
-            val1 = TieTileType.four;
+            val1 = TieTileType.Joker;
         else if (num == 2)
-            val1 = TieTileType.five;
+            val1 = TieTileType.Blocker;
         else reader.ThrowEnumException(typeof(TieTileType), num);
 
         return val1;
     }
 
     /// <summary>
-    /// Rounds and LastValidRound are omitted at 0, and PlayerMode at Local. Null player entries are
-    /// skipped.
+    /// Rounds and LastValidRound are omitted at 0, and PlayerMode at SinglePlayer. Null player
+    /// entries are skipped.
     /// </summary>
     private static void Write(TieMatchResult obj, ProtoWriter writer)
     {
@@ -3010,16 +3010,17 @@ public sealed class TieCompiledSerializer : TypeModel
         }
 
         var val5 = obj.PlayerMode;
-        if (val5 != PlayerMode.Local)
+        if (val5 != PlayerMode.SinglePlayer)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.Variant, writer);
             var val = val5;
-            // Wire numbers for PlayerMode are Local 0, Network 1, AI 2. Any other value throws.
-            if (val == PlayerMode.Local)
+            // Wire numbers for PlayerMode are SinglePlayer 0, Multiplayer 1, SinglePlayerVsAi 2. Any
+            // other value throws.
+            if (val == PlayerMode.SinglePlayer)
                 ProtoWriter.WriteInt32(0, writer);
-            else if (val == PlayerMode.Network)
+            else if (val == PlayerMode.Multiplayer)
                 ProtoWriter.WriteInt32(1, writer);
-            else if (val == PlayerMode.AI)
+            else if (val == PlayerMode.SinglePlayerVsAi)
                 ProtoWriter.WriteInt32(2, writer);
             else ProtoWriter.ThrowEnumException(writer, val);
         }
@@ -3132,15 +3133,15 @@ public sealed class TieCompiledSerializer : TypeModel
                             obj = newObj;
                         }
 
-                        // Wire numbers 0 to 2 map back to Local, Network and AI. Anything else
-                        // throws.
+                        // Wire numbers 0 to 2 map back to SinglePlayer, Multiplayer and
+                        // SinglePlayerVsAi. Anything else throws.
                         var num5 = reader.ReadInt32();
                         if (num5 == 0)
-                            val = PlayerMode.Local;
+                            val = PlayerMode.SinglePlayer;
                         else if (num5 == 1)
-                            val = PlayerMode.Network;
+                            val = PlayerMode.Multiplayer;
                         else if (num5 == 2)
-                            val = PlayerMode.AI;
+                            val = PlayerMode.SinglePlayerVsAi;
                         else reader.ThrowEnumException(typeof(PlayerMode), num5);
 
                         var val2 = val;
@@ -3233,11 +3234,11 @@ public sealed class TieCompiledSerializer : TypeModel
     {
         ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         var val1 = val;
-        if (val1 == HexAxial.Q)
+        if (val1 == HexAxial.I)
             ProtoWriter.WriteInt32(0, writer);
-        else if (val1 == HexAxial.R)
+        else if (val1 == HexAxial.J)
             ProtoWriter.WriteInt32(1, writer);
-        else if (val1 == HexAxial.S)
+        else if (val1 == HexAxial.K)
             ProtoWriter.WriteInt32(2, writer);
         else ProtoWriter.ThrowEnumException(writer, val1);
     }
@@ -3247,11 +3248,11 @@ public sealed class TieCompiledSerializer : TypeModel
         HexAxial val1 = default(HexAxial);
         var num = reader.ReadInt32();
         if (num == 0)
-            val1 = HexAxial.Q;
+            val1 = HexAxial.I;
         else if (num == 1)
-            val1 = HexAxial.R;
+            val1 = HexAxial.J;
         else if (num == 2)
-            val1 = HexAxial.S;
+            val1 = HexAxial.K;
         else reader.ThrowEnumException(typeof(HexAxial), num);
 
         return val1;
@@ -3552,11 +3553,11 @@ public sealed class TieCompiledSerializer : TypeModel
     {
         ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         var val1 = val;
-        if (val1 == PlayerMode.Local)
+        if (val1 == PlayerMode.SinglePlayer)
             ProtoWriter.WriteInt32(0, writer);
-        else if (val1 == PlayerMode.Network)
+        else if (val1 == PlayerMode.Multiplayer)
             ProtoWriter.WriteInt32(1, writer);
-        else if (val1 == PlayerMode.AI)
+        else if (val1 == PlayerMode.SinglePlayerVsAi)
             ProtoWriter.WriteInt32(2, writer);
         else ProtoWriter.ThrowEnumException(writer, val1);
     }
@@ -3566,11 +3567,11 @@ public sealed class TieCompiledSerializer : TypeModel
         PlayerMode val1 = default(PlayerMode);
         var num = reader.ReadInt32();
         if (num == 0)
-            val1 = PlayerMode.Local;
+            val1 = PlayerMode.SinglePlayer;
         else if (num == 1)
-            val1 = PlayerMode.Network;
+            val1 = PlayerMode.Multiplayer;
         else if (num == 2)
-            val1 = PlayerMode.AI;
+            val1 = PlayerMode.SinglePlayerVsAi;
         else reader.ThrowEnumException(typeof(PlayerMode), num);
 
         return val1;
