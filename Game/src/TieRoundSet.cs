@@ -59,18 +59,6 @@ public class TieRoundSet
 		}
 	}
 
-	private class TaggedTieTiel
-	{
-		public TieTile m_value;
-		public int m_r;
-
-		public TaggedTieTiel(TieTile value, System.Random rand)
-		{
-			m_value = value;
-			m_r = rand.Next();
-		}
-	}
-
 	/// <summary>
 	/// Each tile is one combination of three values per axis, 3 × 3 × 3 = 27 tiles in all. Every
 	/// one is of type Tile.
@@ -154,16 +142,16 @@ public class TieRoundSet
 
 	private static void Shuffle (List<TieTile> lists, System.Random rand)
 	{
-		TaggedTieTiel[] store = new TaggedTieTiel[lists.Count];
+		TaggedTieTile[] store = new TaggedTieTile[lists.Count];
 		
 		for (int i=0; i < store.Length; ++i)
 		{
-			store[i] = new TaggedTieTiel(lists[i], rand);
+			store[i] = new TaggedTieTile(lists[i], rand);
 		}
 		
 		// Sorting by independent random keys gives a random permutation. Equal keys are possible
 		// but rare.
-		Array.Sort(store, (TaggedTieTiel rhs,TaggedTieTiel lhs) => {
+		Array.Sort(store, (TaggedTieTile rhs,TaggedTieTile lhs) => {
 				return rhs.m_r.CompareTo(lhs.m_r);
 			});
 		
