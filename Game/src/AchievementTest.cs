@@ -39,7 +39,7 @@ public class AchievementTest : MonoBehaviour
 		// Resets tracked values so each run starts from the first step of every test.
 		tracker.Reset();
 		var progressTests = new TrackTest[]{
-			new TrackTest{key = TrackNames.ScoreClassic,startValue = 30, endValue = 310},
+			new TrackTest{key = TrackNames.HighScoreClassic,startValue = 30, endValue = 310},
 
 		};
 

@@ -3,8 +3,7 @@
 /// Letters9 are 1 to 9: FieldAnalyser stores the count of each tile number under the number itself
 /// (Savegame.SetNumberOfTiles). Savegame names the same ids in Track.TrackId. The ids are stored
 /// in the savegame, so they must not change.
-/// ScoreClassic (AchievementTest) and StageProgressive (a LimitAccess track name) are other names
-/// of HighScoreClassic and ProgressiveStage.
+/// StageProgressive (a LimitAccess track name) is another name of ProgressiveStage.
 /// </summary>
 public enum TrackNames
 {
@@ -33,6 +32,5 @@ public enum TrackNames
 	MultiplayerPuzzleWins = 23,
 	RateApp = 24,
 
-	ScoreClassic = HighScoreClassic,
 	StageProgressive = ProgressiveStage
 }
