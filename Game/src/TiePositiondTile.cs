@@ -29,7 +29,7 @@ public struct TiePositiondTile : IHexCell, System.IEquatable<TiePositiondTile>
 
     public bool IsBound
     {
-        get { return !Tile.Equals(default(TieTile)) || !Tile.Equals(default(TieTile)); }
+        get { return !Tile.Equals(default(TieTile)); }
 
     }
 

@@ -74,7 +74,6 @@ public class TieProtoModelSerializationProvider: ISerializationProvider
 			if ( asm.GetName().Name=="TieCompiledSerializer" )
 			{
 				Debug.Log("TieProtoModelSerializationProvider load PreCompiled Model asm:"+asm.FullName);
-				Type t = asm.GetType("TieCompiledSerializer");
 				// Assembly and type must both be named TieCompiledSerializer to match what Compile
 				// writes.
 				return (TypeModel)asm.CreateInstance("TieCompiledSerializer");

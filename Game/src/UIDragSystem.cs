@@ -71,8 +71,8 @@ public class UIDragSystem : MonoBehaviour
             {
                 Vector2 scale = m_trans.localScale;
                 var off = m_screenOffset;
-                off.x *= scale.x / 1.0f;
-                off.y *= scale.y / 1.0f;
+                off.x *= scale.x;
+                off.y *= scale.y;
 
                 off = (Vector2)( m_trans.rotation * off );
 
