@@ -248,8 +248,8 @@ public class TakeItEasyStart : MonoBehaviour
             // Two fields split the screen side by side and are turned -90 and +90 degrees, so
             // width and height are passed swapped. For a 16:9 screen, width = 1536 * 1.777 * 0.5 =
             // 1365, offset = -682.5.
-            m_activeContainer[0].SetupContainer(players, playerIds[0], fields, height, width, scale, 0f - 90f, offset, 0f, elnabledFields[0], colorIds[0]);
-            m_activeContainer[1].SetupContainer(players, playerIds[1], fields, height, width, scale, 90f, 0f - offset, 0f, elnabledFields[1], colorIds[1]);
+            m_activeContainer[0].SetupContainer(players, playerIds[0], fields, height, width, scale, -90f, offset, 0f, elnabledFields[0], colorIds[0]);
+            m_activeContainer[1].SetupContainer(players, playerIds[1], fields, height, width, scale, 90f, -offset, 0f, elnabledFields[1], colorIds[1]);
         }
         else if (fields <= 4)
         {
@@ -262,17 +262,17 @@ public class TakeItEasyStart : MonoBehaviour
             float offsetY = height * -0.5f;
 
             m_activeContainer[0].SetupContainer(players, playerIds[0], fields, width, height, scale, 0f, offsetX, offsetY, elnabledFields[0], colorIds[0]);
-            m_activeContainer[1].SetupContainer(players, playerIds[1], fields, width, height, scale, 0f, 0f - offsetX, offsetY, elnabledFields[1], colorIds[1]);
-            m_activeContainer[2].SetupContainer(players, playerIds[2], fields, width, height, scale, 180f, offsetX, 0f - offsetY, elnabledFields[2], colorIds[2]);
+            m_activeContainer[1].SetupContainer(players, playerIds[1], fields, width, height, scale, 0f, -offsetX, offsetY, elnabledFields[1], colorIds[1]);
+            m_activeContainer[2].SetupContainer(players, playerIds[2], fields, width, height, scale, 180f, offsetX, -offsetY, elnabledFields[2], colorIds[2]);
             // For three fields the fourth slot is the empty container, set up as player 3 with
             // control disabled, because the passed arrays may have only three entries.
             if (elnabledFields.Length == 3 || playerIds.Length == 3)
             {
-                m_activeContainer[3].SetupContainer(players, 3, fields, width, height, scale, 180f, 0f - offsetX, 0f - offsetY, false, colorIds[3]);
+                m_activeContainer[3].SetupContainer(players, 3, fields, width, height, scale, 180f, -offsetX, -offsetY, false, colorIds[3]);
             }
             else
             {
-                m_activeContainer[3].SetupContainer(players, playerIds[3], fields, width, height, scale, 180f, 0f - offsetX, 0f - offsetY, elnabledFields[3], colorIds[3]);
+                m_activeContainer[3].SetupContainer(players, playerIds[3], fields, width, height, scale, 180f, -offsetX, -offsetY, elnabledFields[3], colorIds[3]);
             }
         }
     }
